@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Dialog with no behavior beyond what BaseGame provides.
+/// </summary>
+public class MessageDlg : BaseGame {
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PaymentDlg : BaseGame {
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+}
