@@ -2,6 +2,7 @@ using System;
 using System.Net;
 using System.IO;
 using UnityEngine;
+using poker.Core.Packet;
 
  public class AutoPatch
 {

@@ -5,7 +5,6 @@ using poker.Core;
 using poker.Core.Packet;
 using System.Collections.Generic;
 using cn.sharesdk.unity3d;
-using poker.Unity;
 using System.Text;
 using System.Linq;
 using UnityEngine.SceneManagement;

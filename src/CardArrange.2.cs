@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using poker.Core.Packet;
 
 public partial class CardArrange : BaseGame {
     private void Init() {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using poker.Core.Packet;
 using System.Timers;
 using System;
 using System.Collections;
@@ -6,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
 using ICSharpCode.SharpZipLib.Zip;
-using poker.Core.Util;
 
 public partial class CardArrange : BaseGame
 {

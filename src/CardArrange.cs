@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Poker.Core;
-using Poker.Unity;
 
 public partial class CardArrange : BaseGame
 {

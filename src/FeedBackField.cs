@@ -1,6 +1,5 @@
 using UnityEngine;
 using poker.Core.Packet;
-using poker.Unity;
 
 /// <summary>
 /// Fills the feedback list with eight placeholder rows each time it is enabled.

@@ -4,7 +4,6 @@ using LitJson;
 using UnityEngine.UI;
 using poker.Core.Packet;
 using DG.Tweening;
-using poker.service;
 
 /// <summary>
 /// Settings menu for music; choices are saved as "on"/"off" strings under "backmusic" and

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 using poker.Core.Packet;
-using JsonFx.Json;
 
 /// <summary>
 /// GameのBG処理

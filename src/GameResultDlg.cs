@@ -2,7 +2,6 @@ using UnityEngine;
 
 using UnityEngine.SceneManagement;
 
-using JsonFx.Json;
 using poker.Core.Packet;
 
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using poker.Core.Packet;
-using poker.Unity;
 using UnityEngine.SceneManagement;
-using poker.Core.Cards;
 
 /// <summary>
 /// Lobby scene: shows the profile and avatar, and handles room create or join replies from the

@@ -1,6 +1,5 @@
 using UnityEngine;
 using poker.Core.Packet;
-using poker.Unity;
 
 /// <summary>
 /// Feedback list dialog; the table prefab is created on first draw and joined to the shared

@@ -1,6 +1,5 @@
 using UnityEngine;
 using poker.Core.Packet;
-using poker.Unity;
 
 /// <summary>
 /// Score history dialog; asks the server for its log table, then builds the table once the reply

@@ -1,6 +1,5 @@
 using UnityEngine;
 using poker.Core.Packet;
-using poker.Unity;
 using System.Collections.Generic;
 
 /// <summary>
