@@ -14,11 +14,6 @@ static class Program
             {
                 case "--host": server.Host = value; i++; break;
                 case "--port": server.GamePort = int.Parse(value); i++; break;
-                case "--http-port": server.HttpPort = int.Parse(value); i++; break;
-                case "--voice-port": server.VoicePort = int.Parse(value); i++; break;
-                case "--items": server.StartItems = int.Parse(value); i++; break;
-                case "--notice": server.Notice = value; i++; break;
-                case "--gap": server.SendGapMs = int.Parse(value); i++; break;
                 case "--agent":
                     // --agent PASSWORD=Name (repeatable)
                     int eq = value == null ? -1 : value.IndexOf('=');
@@ -31,8 +26,7 @@ static class Program
                     i++;
                     break;
                 default:
-                    Console.Error.WriteLine("usage: GameServer [--host 127.0.0.1] [--port 7531] [--http-port 80] [--voice-port 8521]"
-                        + " [--items 20] [--notice TEXT] [--gap 60] [--agent PASSWORD=Name ...]");
+                    Console.Error.WriteLine("usage: GameServer [--host 127.0.0.1] [--port 7531] [--agent PASSWORD=Name ...]");
                     return 2;
             }
         }
