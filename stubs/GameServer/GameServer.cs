@@ -260,10 +260,12 @@ public class GameServer {
         try { s.Close(); } catch (Exception) { }
     }
 
+    // The gap comes before each message, the greeting too: a receive that finds data already waiting
+    // completes on the connecting thread under .NET, where SocketClient's connect wait would stall.
     void SendLoop(Connection c) {
         foreach (byte[] blob in c.Queue.GetConsumingEnumerable()) {
-            try { c.Sock.Send(blob); } catch (Exception) { return; }
             Thread.Sleep(SendGapMs);
+            try { c.Sock.Send(blob); } catch (Exception) { return; }
         }
     }
 
