@@ -1,4 +1,4 @@
-// Stand-in for the ShareSDK plug-in's ShareSDK component (WeChat sign-in and sharing): keeps the handlers; nothing signs in or shares.
+// Stand-in for the ShareSDK plug-in's ShareSDK component (WeChat sign-in and sharing): keeps the handlers and the last share asked for; nothing signs in or shares.
 using System.Collections;
 using UnityEngine;
 
@@ -12,6 +12,10 @@ namespace cn.sharesdk.unity3d
         public EventHandler showUserHandler;
         public EventHandler shareHandler;
 
+        // The last share asked for (ShareContent or ShowShareContentEditor), for a host to see.
+        public PlatformType lastSharePlatform;
+        public ShareContent lastShareContent;
+
         int lastReqID;
 
         // Each request gets a new id. No request is sent, so no handler is ever called back.
@@ -22,11 +26,15 @@ namespace cn.sharesdk.unity3d
 
         public int ShareContent(PlatformType platform, ShareContent content)
         {
+            lastSharePlatform = platform;
+            lastShareContent = content;
             return ++lastReqID;
         }
 
         public int ShowShareContentEditor(PlatformType platform, ShareContent content)
         {
+            lastSharePlatform = platform;
+            lastShareContent = content;
             return ++lastReqID;
         }
 
