@@ -50,13 +50,10 @@ public static class Harness
         return prefix + (++nickCounter) + "_" + Environment.ProcessId % 1000;
     }
 
-    // A new session: the last socket released, the prefs cleared, the start's scenes registered.
+    // A new session: the last socket closed, the prefs cleared, the start's scenes registered.
     public static void Fresh()
     {
-        if (BaseGame._socket != null)
-        {
-            BaseGame._socket.ReleaseSocket();
-        }
+        CloseSocket();
         BaseGame.bServerOnline = false;
         BaseGame._isReconnecting = false;
         BaseGame.isInternetBroken = false;
@@ -67,6 +64,26 @@ public static class Harness
             registered = true;
         }
         Scenes.ServerIP = Address;
+    }
+
+    // Closes the client's socket and waits for its pending receive to end on its pool thread (a read
+    // of 0 calls BaseGame.CallReConnect, an error clears bServerOnline): landing after the next Login
+    // scene has connected, that would make the client connect again.
+    public static void CloseSocket()
+    {
+        Socket last = SocketClient._clientSocket;
+        if (last != null && last.Connected)
+        {
+            BaseGame.tmpIpAddress = null;
+            BaseGame.bServerOnline = true;
+            last.Shutdown(SocketShutdown.Both);
+            last.Close();
+            Stopwatch clock = Stopwatch.StartNew();
+            while (BaseGame.tmpIpAddress == null && BaseGame.bServerOnline && clock.ElapsedMilliseconds < 2000)
+            {
+                Thread.Sleep(1);
+            }
+        }
     }
 
     // Runs frames until done() holds; fails after the given wall-clock seconds.
@@ -96,7 +113,7 @@ public static class Harness
         GameServer s = Server;
         Fresh();
         SceneManager.LoadScene("Login");
-        RunUntil(() => Scene == "Login" && BaseGame.bServerOnline);
+        RunUntil(() => Scene == "Login" && BaseGame.bServerOnline && !BaseGame._isReconnecting);
     }
 
     // The typed-ID login, as a user would do it, up to the started lobby.

@@ -51,42 +51,10 @@ public static class LobbyScene
         Scenes.Child(question, "FeedBackDetail").AddComponent<UIButton>();
     }
 
-    // Harness.LoginAs, made safe from two races that otherwise lose the typed login's 92 now and then:
-    // - the last test's socket is closed (CloseSocket) before the new Login scene connects;
-    // - when the greeting (90) is already there as OnConnectCallback calls BeginReceive, .NET runs
-    //   OnReceiveCallback inline, which then blocks in WaitOne on the next receive: ConnectServer times
-    //   out (3 s), closes the socket and InternetReconnect connects again. So the click waits for the
-    //   reconnect panel to have closed.
     public static void LoginAs(string nick)
     {
-        CloseSocket();
         Place();
-        Harness.StartLogin();
-        Harness.RunUntil(() => BaseGame.bServerOnline && !BaseGame._isReconnecting && GameObject.Find("ReconnectPanel(Clone)") == null);
-        Scenes.login.LabelID.text = nick;
-        Scenes.loginButton.SendMessage("OnClick");
-        Harness.RunUntil(() => Harness.Scene == "Main");
-        Harness.Frames(2);
-    }
-
-    // Closes the client's socket and waits for its pending receive to end on its pool thread (a read of
-    // 0 calls BaseGame.CallReConnect, an error clears bServerOnline). Landing after a new Login scene
-    // has connected, that would make the client connect again.
-    public static void CloseSocket()
-    {
-        Socket last = SocketClient._clientSocket;
-        if (last != null && last.Connected)
-        {
-            BaseGame.tmpIpAddress = null;
-            BaseGame.bServerOnline = true;
-            last.Shutdown(SocketShutdown.Both);
-            last.Close();
-            Stopwatch clock = Stopwatch.StartNew();
-            while (BaseGame.tmpIpAddress == null && BaseGame.bServerOnline && clock.ElapsedMilliseconds < 2000)
-            {
-                Thread.Sleep(1);
-            }
-        }
+        Harness.LoginAs(nick);
     }
 
     // A hidden lobby panel with the dialog script and the named labels.

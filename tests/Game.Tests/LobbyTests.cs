@@ -15,7 +15,7 @@ public class LobbyTests : IDisposable
     // The next test, of any class, starts without this one's socket closing under it.
     public void Dispose()
     {
-        LobbyScene.CloseSocket();
+        Harness.CloseSocket();
     }
 
     static string Pref(string key)
