@@ -261,6 +261,10 @@ public class GameServer {
     }
 
     void SendLoop(Connection c) {
+        // The greeting too waits a gap, as it would over a network: SocketClient's connect callback starts
+        // the first read and, if the greeting is already there, handles it inline and then waits for the
+        // next message, which holds its connect (and the frame) until its 3 s timeout.
+        Thread.Sleep(SendGapMs);
         foreach (byte[] blob in c.Queue.GetConsumingEnumerable()) {
             try { c.Sock.Send(blob); } catch (Exception) { return; }
             Thread.Sleep(SendGapMs);

@@ -34,6 +34,11 @@ public static class GamePlayScene
         }
         registered = true;
 
+        // SocketClient's read callback holds a pool thread until the next read completes (its connect does
+        // the same for the first read). With the default minimum of one thread per CPU, a read can start
+        // later than the server's 60 ms gap, and two messages read together lose the second.
+        ThreadPool.SetMinThreads(32, 32);
+
         // Card1 as InitCardWithAnimation uses it: a flip of two scale tweens (the first one's finish shows
         // the face), the deal's move, the tap button, the sprite, the deal sound and PokerCard.
         GameObject card = Host.Prefab("Prefabs/Card1");
@@ -97,7 +102,8 @@ public static class GamePlayScene
         g.sprWeChatButton = Sprite(bg, "WeChatButton");
         c.WeChatButton = g.sprWeChatButton.gameObject;
         wechatButton = Scenes.Button(c.WeChatButton, g, "TouchWechatButton");
-        c.MyReadyLabel = g.MyReadyLabel = myReadyLabel = Sprite(bg, "MyReadyLabel").gameObject;
+        c.MyReadyLabel = g.MyReadyLabel = myReadyLabel = Scenes.Hidden(bg, "MyReadyLabel");
+        myReadyLabel.AddComponent<UISprite>();
         c.BackToDaTing = Sprite(bg, "BackToDaTing");
         backToLobby = g.BackToDaTing = c.GotoDaTingButton = c.BackToDaTing.gameObject;
         Scenes.Button(backToLobby, g, "TouchBackToMain");
@@ -162,7 +168,7 @@ public static class GamePlayScene
         c.GroupCardButtons = new GameObject[9];
         for (int i = 0; i < 9; i++)
         {
-            c.GroupCardButtons[i] = Scenes.Child(arrangePanel, hints[i]);
+            c.GroupCardButtons[i] = i < 8 ? Scenes.Child(arrangePanel, hints[i]) : Scenes.Hidden(arrangePanel, hints[i]);
             hintButtons[i] = Scenes.Button(c.GroupCardButtons[i], c, "Touch_" + hints[i]);
         }
         c.FiveButton = c.GroupCardButtons[8];
@@ -265,11 +271,19 @@ public static class GamePlayScene
     }
 
     // Logs in as nick, creates a room of the given seats and mode for 10 rounds through the lobby's
-    // create dialog, and seats RawClients in the other places; returns once the table is in the ready
+    // create dialog and seats RawClients in the other places; returns once the table is in the ready
     // stage (106 handed the socket to CardArrange).
     public static RawClient[] CreateTable(string nick, int seatCount, int mode = 0)
     {
+        CreateRoom(nick, seatCount, mode);
+        return Seat(seatCount - 1);
+    }
+
+    // Up to the GamePlay scene, alone at the new table.
+    public static void CreateRoom(string nick, int seatCount, int mode)
+    {
         Register();
+        ReleaseSocket();
         Harness.LoginAs(nick);
         Main main = Scenes.main;
         main.Getting_MyCreatedRoom_State();
@@ -288,10 +302,14 @@ public static class GamePlayScene
         main.ItemCountLabel.text = create.CalcDiamondForCreate(mode, 10, seatCount).ToString();
         create.ShowGamePlayScene();
         Harness.RunUntil(() => Harness.Scene == "GamePlay" && BaseGame._socket.gameManager == background);
+    }
 
+    // RawClients join the room by its number (faces 1, 2, ...) and enter it.
+    public static RawClient[] Seat(int count)
+    {
         string room = PlayerPrefs.GetString("RoomNumber");
-        RawClient[] others = new RawClient[seatCount - 1];
-        for (int i = 0; i < others.Length; i++)
+        RawClient[] others = new RawClient[count];
+        for (int i = 0; i < count; i++)
         {
             others[i] = new RawClient(Harness.NewNick("Seat"));
             others[i].Send(107, room, (i + 1).ToString());
@@ -303,9 +321,10 @@ public static class GamePlayScene
     }
 
     // Everyone gets ready, the others first, and the deal arrives. A chosen hand replaces the dealt one
-    // in the 101 the socket hands to CardArrange, before any frame reads it. Returns once the faces are
-    // shown and the arrange panel is up.
-    public static void Deal(RawClient[] others, List<Card> hand = null)
+    // in the 101 the socket hands to CardArrange, before any frame reads it. secondsGone moves the
+    // countdown's start (CardStartTime) back, as if that long had passed since the last face showed.
+    // Returns once the prompt gives way to the arrange panel and the countdown.
+    public static void Deal(RawClient[] others, List<Card> hand = null, int secondsGone = 0)
     {
         string room = PlayerPrefs.GetString("RoomNumber");
         foreach (RawClient other in others)
@@ -328,7 +347,51 @@ public static class GamePlayScene
             deal.cardList = hand;
             cards.ReceiveMsg = JsonUnity.JsonUnityEncode(deal);
         }
-        Harness.RunUntil(() => arrangePanel.activeSelf);
+        Harness.RunUntil(() => pleasePlay.activeSelf);
+        if (secondsGone > 0)
+        {
+            PlayerPrefs.SetString("CardStartTime", System.DateTime.UtcNow.AddSeconds(-secondsGone).ToString());
+        }
+        Harness.RunUntil(() => !pleasePlay.activeSelf);
+    }
+
+    // The others see this player's 102 relayed, send their dealt hands as rows of 3, 5 and 5, and the
+    // round's result (103) comes back as the first of them sees it.
+    public static RoundInfo FinishRound(RawClient[] others, string nick)
+    {
+        foreach (RawClient other in others)
+        {
+            List<Card> dealt = other.Receive<MyCardInfo>(101).cardList;
+            Assert.Equal(nick, other.Receive<SocketPacket>(102).reqData);
+            HandCardInfo hand = new HandCardInfo();
+            hand.reqID = 102;
+            hand.reqData = PlayerPrefs.GetString("RoomNumber");
+            for (int start = 0; start < 13; start += start == 0 ? 3 : 5)
+            {
+                LayerCard row = new LayerCard();
+                row.CardList = dealt.GetRange(start, start == 0 ? 3 : 5);
+                hand.potCardList.Add(row);
+            }
+            other.Send(hand);
+        }
+        return others[0].Receive<RoundInfo>(103);
+    }
+
+    // The hand as codes (suit * 13 + rank, the sprite index), one string per row.
+    public static List<string> Codes(List<LayerCard> rows)
+    {
+        List<string> codes = new List<string>();
+        foreach (LayerCard row in rows)
+        {
+            List<int> rowCodes = new List<int>();
+            foreach (Card card in row.CardList)
+            {
+                rowCodes.Add((int)card.Suit * 13 + (int)card.Number - 1);
+            }
+            rowCodes.Sort();
+            codes.Add(string.Join(",", rowCodes));
+        }
+        return codes;
     }
 
     public static int ReadyMarks()
@@ -349,16 +412,41 @@ public static class GamePlayScene
         return cards.transform.Find("Card" + number).gameObject;
     }
 
-    public static Card MakeCard(int code)
+    // Cards by code (suit * 13 + rank, the sprite index).
+    public static List<Card> Hand(params int[] codes)
     {
-        return new Card { Suit = (CardSuit)(code / 13), Number = (CardNumber)(code % 13 + 1) };
+        List<Card> hand = new List<Card>();
+        foreach (int code in codes)
+        {
+            hand.Add(new Card { Suit = (CardSuit)(code / 13), Number = (CardNumber)(code % 13 + 1) });
+        }
+        return hand;
     }
 
+    // The others leave, and this session's socket is closed.
     public static void Leave(RawClient[] others)
     {
         foreach (RawClient other in others)
         {
             other.Dispose();
+        }
+        ReleaseSocket();
+    }
+
+    // Harness.Fresh releases the socket only while its SocketClient is alive, but that component went with
+    // the Login scene (a destroyed Object tests equal to null), so the last session's connection would stay
+    // open and share the next one's receive state. Closes it and waits for its receive to end.
+    static void ReleaseSocket()
+    {
+        if ((object)BaseGame._socket == null || SocketClient._clientSocket == null || !SocketClient._clientSocket.Connected)
+        {
+            return;
+        }
+        BaseGame._socket.ReleaseSocket();
+        Stopwatch clock = Stopwatch.StartNew();
+        while (BaseGame.bServerOnline && BaseGame.tmpIpAddress != "" && clock.Elapsed.TotalSeconds < 2)
+        {
+            Thread.Sleep(2);
         }
     }
 }

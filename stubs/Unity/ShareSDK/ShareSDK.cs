@@ -1,4 +1,4 @@
-// Stand-in for the ShareSDK plug-in's ShareSDK component (WeChat sign-in and sharing): keeps the handlers; nothing signs in or shares.
+// Stand-in for the ShareSDK plug-in's ShareSDK component (WeChat sign-in and sharing): keeps the handlers and the last share asked for; nothing signs in or shares.
 using System.Collections;
 using UnityEngine;
 
@@ -14,6 +14,10 @@ namespace cn.sharesdk.unity3d
 
         int lastReqID;
 
+        // The last ShareContent call: where it would have gone and what.
+        public PlatformType lastSharePlatform;
+        public ShareContent lastShare;
+
         // Each request gets a new id. No request is sent, so no handler is ever called back.
         public int GetUserInfo(PlatformType type)
         {
@@ -22,6 +26,8 @@ namespace cn.sharesdk.unity3d
 
         public int ShareContent(PlatformType platform, ShareContent content)
         {
+            lastSharePlatform = platform;
+            lastShare = content;
             return ++lastReqID;
         }
 
