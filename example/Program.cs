@@ -18,6 +18,8 @@ public static class Program
             Scenes.ServerIP = args[1];
         }
 
+        // Enough pool threads for SocketClient's read callbacks, which each hold one until the next read.
+        ThreadPool.SetMinThreads(32, 32);
         Scenes.Register();
         SceneManager.LoadScene("Login");
 

@@ -53,6 +53,10 @@ public static class Harness
     // A new session: the last socket closed, the prefs cleared, the start's scenes registered.
     public static void Fresh()
     {
+        // SocketClient's read callback holds a pool thread until the next read completes; with the
+        // default minimum of one thread per CPU a read can start later than the server's gap between
+        // messages, and two messages read together lose the second.
+        ThreadPool.SetMinThreads(32, 32);
         CloseSocket();
         BaseGame.bServerOnline = false;
         BaseGame._isReconnecting = false;

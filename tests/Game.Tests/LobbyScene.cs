@@ -1,13 +1,12 @@
 // The lobby's dialogs, added to the start's Main scene (example/Scenes.cs) once it has loaded, each
 // where the scripts' inspector fields and Find calls look for it; the prefabs the score and feedback
-// lists load; an empty GamePlay scene, where the lobby's jobs end; raw clients that make and finish
+// lists load; the GamePlay scene, where the lobby's jobs end; raw clients that make and finish
 // rooms; and a tap on the server's log for packets that get no answer.
 using System;
 using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
 using poker.Core.Packet;
 using UnityEngine;
@@ -30,12 +29,7 @@ public static class LobbyScene
             return;
         }
         placed = true;
-        // Another area's tests may register the real GamePlay scene; only a missing one is made empty.
-        IDictionary scenes = (IDictionary)typeof(SceneManager).GetField("builders", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        if (!scenes.Contains("GamePlay"))
-        {
-            Host.AddScene("GamePlay", () => { });
-        }
+        GamePlayScene.Register();
 
         GameObject scoreTable = Host.Prefab("Prefabs/ScoreTable");
         scoreTable.AddComponent<UIScrollView>();
