@@ -325,9 +325,9 @@ public class BaseGame:MonoBehaviour
 	
 	/// <summary>
 	/// Looks up roomPrices[maxPlayer-2, mode, maxRound/10-1], where mode is 1 for game mode 5 and 0
-	/// otherwise. Valid input is 2 to 4 players and 10 to 39 rounds; anything else indexes out of
-	/// range. Example: mode 5, 3 players, 20 rounds gives roomPrices[1,1,1] = 50. Because of
-	/// integer division, 25 rounds is priced like 20.
+	/// otherwise. Valid input is 2 to 6 players (5 and 6 are priced as 4) and 10 to 39 rounds;
+	/// anything else indexes out of range. Example: mode 5, 3 players, 20 rounds gives
+	/// roomPrices[1,1,1] = 50. Because of integer division, 25 rounds is priced like 20.
 	/// </summary>
 	public int CalcDiamondForCreate(int gameMode,int maxRound,int maxPlayer)
 	{

@@ -174,6 +174,8 @@ public partial class CardArrange : BaseGame {
         bulletKindArray.Add(1);
         bulletKindArray.Add(1);
         bulletKindArray.Add(1);
+        bulletKindArray.Add(1);
+        bulletKindArray.Add(1);
 
         BulletsHoleObjs = new List<GameObject>();
 

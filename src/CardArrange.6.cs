@@ -219,9 +219,8 @@ public partial class CardArrange : BaseGame
             }
             WaitForSeconds delaySeconds = new WaitForSeconds(0.8f);
             int nIndex = 0;
-            // Walks a fixed 4 panels and stops early once every special player has been flipped; a
-            // special player at panel 4 or 5 is not reached.
-            for (int nPlayerIdx = 0; nPlayerIdx < 4; nPlayerIdx++)
+            // Walks the seated panels and stops early once every special player has been flipped.
+            for (int nPlayerIdx = 0; nPlayerIdx < PlayerCount; nPlayerIdx++)
             {
                 if (nIndex == specialCardPlayer) break;
                 if (AllPlayerScores[nPlayerIdx].Count == 0)

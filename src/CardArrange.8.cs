@@ -312,11 +312,11 @@ public partial class CardArrange : BaseGame {
 
             switch (newRoundInfo.playtable.playerList [i].reqRoom) {
                 case RequireRoom.NOT_REQUEST:
-                    lblCurUserName.text = "[" + thisPlayerName + "]";
+                    lblCurUserName.text = thisPlayerName;
                     lblCurUserState.text = "未确定...";
                     break;
                 case RequireRoom.AGREE:
-                    lblCurUserName.text = "[" + thisPlayerName + "]";
+                    lblCurUserName.text = thisPlayerName;
                     lblCurUserState.text = "同意";
 
                     // The agree count is read from prefs and written back on each AGREE. It adds
@@ -688,8 +688,7 @@ public partial class CardArrange : BaseGame {
                             int nE = int.Parse (packet.reqData.Substring (8)) - 1;
                             playerEmoticSprite.spriteName = "EE" + nE.ToString ();
                             EmoticSetState (true);
-                            // Only panels 1 to 3 get a hide timer. A bubble on panel 0 or on any
-                            // higher panel stays visible.
+                            // Panels 1 to 5 get a hide timer. A bubble on panel 0 stays visible.
                             switch (i) {
                                 case 1:
                                     StartCoroutine ("WaitingWatchingEmotic1");
@@ -699,6 +698,12 @@ public partial class CardArrange : BaseGame {
                                     break;
                                 case 3:
                                     StartCoroutine ("WaitingWatchingEmotic3");
+                                    break;
+                                case 4:
+                                    StartCoroutine ("WaitingWatchingEmotic4");
+                                    break;
+                                case 5:
+                                    StartCoroutine ("WaitingWatchingEmotic5");
                                     break;
                             }
                         } else {
@@ -731,6 +736,12 @@ public partial class CardArrange : BaseGame {
                                     break;
                                 case 3:
                                     StartCoroutine ("WaitingWatchingMessage3");
+                                    break;
+                                case 4:
+                                    StartCoroutine ("WaitingWatchingMessage4");
+                                    break;
+                                case 5:
+                                    StartCoroutine ("WaitingWatchingMessage5");
                                     break;
                             }
                         }
@@ -794,8 +805,8 @@ public partial class CardArrange : BaseGame {
                 Touch_ThisGameEnd ();
             }
         } else {
-            // The matched text must equal the nickname exactly. SetAgreeDefaultStatus writes the
-            // bare name, while the restore path writes "[name]".
+            // The matched text must equal the nickname exactly; SetAgreeDefaultStatus and the
+            // restore path both write the bare name.
             for (int i = 0; i < PlayerCount; i++) {
                 UILabel lblCurUserName = AgreePanelInfos [i].transform.Find ("CurUserName").gameObject.GetComponent<UILabel> ();
                 UILabel lblCurUserState = AgreePanelInfos [i].transform.Find ("CurUserState").gameObject.GetComponent<UILabel> ();
@@ -913,5 +924,29 @@ public partial class CardArrange : BaseGame {
         playerEmoticSprite = playerPanels [3].transform.Find ("EmoticSprite").gameObject.GetComponent<UISprite> ();
         EmoticSetState (false);
         StopCoroutine ("WaitingWatchingEmotic3");
+    }
+    IEnumerator WaitingWatchingMessage4 () {
+        yield return new WaitForSeconds (5);
+        playerMessageLabel = playerPanels [4].transform.Find ("lblMyMessage").gameObject.GetComponent<UILabel> ();
+        MessageSetState (false);
+        StopCoroutine ("WaitingWatchingMessage4");
+    }
+    IEnumerator WaitingWatchingEmotic4 () {
+        yield return new WaitForSeconds (2);
+        playerEmoticSprite = playerPanels [4].transform.Find ("EmoticSprite").gameObject.GetComponent<UISprite> ();
+        EmoticSetState (false);
+        StopCoroutine ("WaitingWatchingEmotic4");
+    }
+    IEnumerator WaitingWatchingMessage5 () {
+        yield return new WaitForSeconds (5);
+        playerMessageLabel = playerPanels [5].transform.Find ("lblMyMessage").gameObject.GetComponent<UILabel> ();
+        MessageSetState (false);
+        StopCoroutine ("WaitingWatchingMessage5");
+    }
+    IEnumerator WaitingWatchingEmotic5 () {
+        yield return new WaitForSeconds (2);
+        playerEmoticSprite = playerPanels [5].transform.Find ("EmoticSprite").gameObject.GetComponent<UISprite> ();
+        EmoticSetState (false);
+        StopCoroutine ("WaitingWatchingEmotic5");
     }
 }

@@ -84,7 +84,7 @@ public partial class CardArrange : BaseGame {
 
 		// The stored start time is parsed with the current culture's format; it is compared
 		// against UTC below, so it must have been saved as UTC for the elapsed time to be right.
-		DateTime oDate = Convert.ToDateTime(GetPrefs("CardStartTime"));    // 카드배팅 시작시간
+		DateTime oDate = Convert.ToDateTime(GetPrefs("StartTime"));    // 카드배팅 시작시간
 
 		while (true) {                                                     // 0.5초 간격으로 루프   
 

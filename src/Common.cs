@@ -107,9 +107,11 @@ public class Common
 	public static int[] MachineGunExplodeIndex = { 1,9,12,5,13,6,14,7,15,8,2,10,3,11,4 };
 	
 	//Room Item Prices...
-	//4명/게임갯수
+	//2~6명/게임갯수
 	public static int[,,] roomPrices = {{{15,28,40},{20,40,60}},
                                         {{18,36,56},{25,50,75}},
+                                        {{22,52,72},{30,60,90}},
+                                        {{22,52,72},{30,60,90}},
                                         {{22,52,72},{30,60,90}}};
 
     public static int MaxGamePlayerCount = 6;

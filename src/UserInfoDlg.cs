@@ -61,7 +61,7 @@ public class UserInfoDlg : BaseGame {
                 UserTempIcon.gameObject.SetActive(true);
 
                 Sprite[] array = Resources.LoadAll<Sprite>("Res/New/GamePlay/USER_FACE_IMAGE");
-                UserWeChatIcon.GetComponent<UI2DSprite>().sprite2D = array[int.Parse(GetPrefs("CurPlayerImageNumber"))];
+                UserTempIcon.GetComponent<UI2DSprite>().sprite2D = array[int.Parse(GetPrefs("CurPlayerImageNumber"))];
             }
         }
     }
