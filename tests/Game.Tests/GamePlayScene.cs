@@ -316,7 +316,7 @@ public static class GamePlayScene
 
     // Everyone gets ready, the others first, and the deal arrives. A chosen hand replaces the dealt one
     // in the 101 the socket hands to CardArrange, before any frame reads it. secondsGone moves the
-    // countdown's start (CardStartTime) back, as if that long had passed since the last face showed.
+    // countdown's start (StartTime) back, as if that long had passed since the last face showed.
     // Returns once the prompt gives way to the arrange panel and the countdown.
     public static void Deal(RawClient[] others, List<Card> hand = null, int secondsGone = 0)
     {
@@ -344,7 +344,7 @@ public static class GamePlayScene
         Harness.RunUntil(() => pleasePlay.activeSelf);
         if (secondsGone > 0)
         {
-            PlayerPrefs.SetString("CardStartTime", System.DateTime.UtcNow.AddSeconds(-secondsGone).ToString());
+            PlayerPrefs.SetString("StartTime", System.DateTime.UtcNow.AddSeconds(-secondsGone).ToString());
         }
         Harness.RunUntil(() => !pleasePlay.activeSelf);
     }
