@@ -14,6 +14,9 @@ namespace cn.sharesdk.unity3d
 
         int lastReqID;
 
+        // The content of the last share request: nothing is shared, so this is what the user would see.
+        public ShareContent lastShared;
+
         // Each request gets a new id. No request is sent, so no handler is ever called back.
         public int GetUserInfo(PlatformType type)
         {
@@ -22,6 +25,7 @@ namespace cn.sharesdk.unity3d
 
         public int ShareContent(PlatformType platform, ShareContent content)
         {
+            lastShared = content;
             return ++lastReqID;
         }
 
