@@ -260,7 +260,11 @@ public class GameServer {
         try { s.Close(); } catch (Exception) { }
     }
 
+    // The greeting (90) waits a gap too: the client posts its first read from its connect callback,
+    // and a read that finds the data already there completes on that thread, which SocketClient
+    // then blocks until the next message, so ConnectServer times out and closes the socket.
     void SendLoop(Connection c) {
+        Thread.Sleep(SendGapMs);
         foreach (byte[] blob in c.Queue.GetConsumingEnumerable()) {
             try { c.Sock.Send(blob); } catch (Exception) { return; }
             Thread.Sleep(SendGapMs);

@@ -213,13 +213,16 @@ public class TableRoundTests
 
     // Closing the room. Before any round the creator closes at once: the others are sent away (109
     // BeforeGamePlay) and the creator gets the price back in the lobby. After a round it is a vote
-    // (109 AfterGamePlay): a voter agrees or disagrees (110), or the requester's 90-tick counter
-    // runs out and answers OK itself; all agreeing closes the game for the final result.
+    // (109 AfterGamePlay) that the others answer (110): this client votes, or it asked and hears
+    // the other's answer, or nobody answers and its 90-tick counter answers OK. All agreeing ends
+    // the game (104) for the final result; a refusal ends the vote.
     [Theory]
     [InlineData("before")]
     [InlineData("agree")]
     [InlineData("disagree")]
-    [InlineData("timeout")]
+    [InlineData("asked, agreed")]
+    [InlineData("asked, refused")]
+    [InlineData("asked, timeout")]
     public void ClosingTheRoomAsksTheOthersOnceARoundWasPlayed(string how)
     {
         string nick = Harness.NewNick("Close");
@@ -243,12 +246,12 @@ public class TableRoundTests
             PlayRound(others);
             Harness.RunUntil(() => ScoreTable().activeSelf);
             GameObject vote = c.transform.parent.parent.Find("RoomCloseAgreeDlgPanel").gameObject;
-            if (how == "timeout")
+            bool asked = how.StartsWith("asked");
+            if (asked)
             {
                 c.RoomCloseButton.SendMessage("OnClick");
                 Assert.Equal(nick + " AfterGamePlay", Line(other.Receive<SocketPacket>(109)));
-                Assert.False(c.RoomCloseOKButton.activeSelf);
-                Host.FrameTime = 1.1f;
+                Assert.False(c.RoomCloseOKButton.activeSelf || c.RoomCloseCancelButton.activeSelf);
             }
             else
             {
@@ -256,31 +259,42 @@ public class TableRoundTests
                 Harness.RunUntil(() => vote.activeSelf);
                 Assert.True(c.RoomCloseOKButton.activeSelf && c.RoomCloseCancelButton.activeSelf);
             }
-            string requester = how == "timeout" ? nick : other.Nick;
-            string voter = how == "timeout" ? other.Nick : nick;
-            Assert.Equal(requester, c.RequestSentUserLabel.text);
-            Assert.Equal(voter, Text(c.AgreePanelInfos[0], "CurUserName"));
+            Assert.Equal(asked ? nick : other.Nick, c.RequestSentUserLabel.text);
+            Assert.Equal(asked ? other.Nick : nick, Text(c.AgreePanelInfos[0], "CurUserName"));
             Assert.Equal("未确定...", Text(c.AgreePanelInfos[0], "CurUserState"));
             Assert.False(c.AgreePanelInfos[1].activeSelf);
             Harness.RunUntil(() => c.RoomCloseTimeLabel.text == "88");
 
-            if (how == "disagree")
+            switch (how)
             {
-                c.RoomCloseCancelButton.SendMessage("OnClick");
-                Assert.Equal("CANCEL", other.Receive<SocketPacket>(110).reqData);
+                case "agree":
+                    c.RoomCloseOKButton.SendMessage("OnClick");
+                    Assert.Equal(nick + " OK", Line(other.Receive<SocketPacket>(110)));
+                    break;
+                case "disagree":
+                    c.RoomCloseCancelButton.SendMessage("OnClick");
+                    Assert.Equal(nick + " CANCEL", Line(other.Receive<SocketPacket>(110)));
+                    break;
+                case "asked, agreed":
+                    other.Send(110, "OK");
+                    break;
+                case "asked, refused":
+                    other.Send(110, "CANCEL");
+                    break;
+                default:
+                    Host.FrameTime = 1.1f;
+                    break;
+            }
+            Harness.RunUntil(() => !vote.activeSelf);
+            if (how.EndsWith("disagree") || how.EndsWith("refused"))
+            {
                 Assert.True(c.CloseFailedPanelObj.activeSelf);
-                Assert.False(vote.activeSelf);
                 Assert.True(c.RoomCloseButton.GetComponent<UIButton>().isEnabled);
+                Assert.Equal("Opened", PlayerPrefs.GetString("CurGameState"));
                 return;
             }
-            if (how == "agree")
-            {
-                c.RoomCloseOKButton.SendMessage("OnClick");
-                Assert.Equal(nick + " OK", Line(other.Receive<SocketPacket>(110)));
-            }
-            // All agreed, or the time ran out: the game is over and its final result is next.
-            Harness.RunUntil(() => !vote.activeSelf);
-            other.Receive(104);
+            Take(104);
+            Harness.Frames(1);
             Assert.Equal("Closed", PlayerPrefs.GetString("CurGameState"));
             Assert.True(c.GameAllResultButton.activeSelf);
             Assert.False(c.ThisGameEndButton.activeSelf);
@@ -435,6 +449,7 @@ public class TableRoundTests
     // Resume: the connection drops while arranging; the client reconnects (90), asks for its game
     // (99) and reloads the table, which rebuilds the round from its RoundState (4, arranging): the
     // same hand dealt again and the arrange panel, the other seat marked done, the round number.
+    // (The restored countdown runs from this device's live deal, CardStartTime; it is not asserted.)
     [Fact]
     public void ADroppedConnectionResumesTheRoundBeingArranged()
     {

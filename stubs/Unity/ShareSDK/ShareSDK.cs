@@ -1,4 +1,4 @@
-// Stand-in for the ShareSDK plug-in's ShareSDK component (WeChat sign-in and sharing): keeps the handlers; nothing signs in or shares.
+// Stand-in for the ShareSDK plug-in's ShareSDK component (WeChat sign-in and sharing): keeps the handlers and the last shared content; nothing signs in or shares.
 using System.Collections;
 using UnityEngine;
 
