@@ -379,8 +379,9 @@ public class TableRoundTests
         }
     }
 
-    // Chat: a preset phrase or an emoticon goes to the others (115) and shows over my seat for 5 s
-    // or 2 s; what another player sends shows over that player's seat for as long.
+    // Chat: a preset phrase, an emoticon or typed text goes to the others (115) and shows over my
+    // seat for 5 s, 2 s or 2 s; what another player sends shows over that player's seat for 5 s
+    // (text) or 2 s (emoticon).
     [Fact]
     public void ChatAndEmoticonsShowOverTheSendersSeatForAWhile()
     {
@@ -404,6 +405,11 @@ public class TableRoundTests
             Assert.Equal(nick + " Emotic::1", Line(others[0].Receive<SocketPacket>(115)));
             Bubble(0, "EmoticSprite", 2);
             Assert.Equal("EE0", GamePlayScene.seats[0].transform.Find("EmoticSprite").GetComponent<UISprite>().spriteName);
+            ChattingDlg dlg = c.ChattingPanel.GetComponent<ChattingDlg>();
+            dlg.MessageLabel.text = "gg";
+            dlg.Touch_SendMessage();
+            Assert.Equal(nick + " gg", Line(others[0].Receive<SocketPacket>(115)));
+            Bubble(0, "lblMyMessage", 2);
 
             others[0].Send(115, "Emotic::3");
             Bubble(1, "EmoticSprite", 2);
@@ -446,33 +452,49 @@ public class TableRoundTests
         }
     }
 
-    // Resume: the connection drops while arranging; the client reconnects (90), asks for its game
-    // (99) and reloads the table, which rebuilds the round from its RoundState (4, arranging): the
-    // same hand dealt again and the arrange panel, the other seat marked done, the round number.
-    // (The restored countdown runs from this device's live deal, CardStartTime; it is not asserted.)
-    [Fact]
-    public void ADroppedConnectionResumesTheRoundBeingArranged()
+    // Resume: the connection drops during a round; the client reconnects (90), asks for its game
+    // (99) and reloads the table, which rebuilds the round from its RoundState. Arranging (4): the
+    // same hand dealt again and the arrange panel, the other seat marked done. Arranged (5): no
+    // cards, the seats marked by who has sent rows. (The restored countdown runs from this
+    // device's live deal, CardStartTime; it is not asserted.)
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ADroppedConnectionResumesTheRound(bool arranged)
     {
         string nick = Harness.NewNick("Resume");
         RawClient[] others = GamePlayScene.CreateTable(nick, 2);
         try
         {
-            GamePlayScene.Deal(others);
-            Submit(others[0]);
+            GamePlayScene.Deal(others, arranged ? Hand() : null);
             List<string> hand = Faces(13);
+            if (arranged)
+            {
+                Arrange();
+            }
+            else
+            {
+                Submit(others[0]);
+            }
             CardArrange before = GamePlayScene.cards;
 
             SocketClient._clientSocket.Shutdown(System.Net.Sockets.SocketShutdown.Both);
-            Harness.RunUntil(() => GamePlayScene.cards != before && GamePlayScene.cards.transform.Find("Card13") != null, 20);
-            Harness.RunUntil(() => GamePlayScene.arrangePanel.activeSelf);
+            Harness.RunUntil(() => GamePlayScene.cards != before && BaseGame._socket.gameManager == GamePlayScene.cards, 20);
             Assert.Equal("True", PlayerPrefs.GetString("RestoredStatus"));
-            Assert.Equal(GamePlayScene.cards, BaseGame._socket.gameManager);
-            Assert.Equal(hand, Faces(13));
             Assert.Equal("1", GamePlayScene.background.lblCurRoundNumber.text);
             Assert.Equal(others[0].Nick, Text(GamePlayScene.seats[1], "UserName"));
-            Assert.True(Shown(GamePlayScene.seats[1], "CardArrangeComplete"));
-            Assert.True(Shown(GamePlayScene.seats[0], "CardArrange"));
+            Assert.NotEqual(arranged, Shown(GamePlayScene.seats[1], "CardArrangeComplete"));
+            Assert.Equal(arranged, Shown(GamePlayScene.seats[0], "CardArrangeComplete"));
             Assert.False(GamePlayScene.readyButton.gameObject.activeSelf);
+            if (arranged)
+            {
+                Harness.Frames(100);
+                Assert.Null(GamePlayScene.cards.transform.Find("Card1"));
+                Assert.False(GamePlayScene.arrangePanel.activeSelf);
+                return;
+            }
+            Harness.RunUntil(() => GamePlayScene.arrangePanel.activeSelf && GamePlayScene.cards.transform.Find("Card13") != null);
+            Assert.Equal(hand, Faces(13));
         }
         finally
         {
