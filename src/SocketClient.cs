@@ -258,8 +258,6 @@ public class SocketClient : MonoBehaviour
 															20480,
 															0,
                                                             new AsyncCallback(OnReceiveCallback), _state.workSocket);
-				
-				result.AsyncWaitHandle.WaitOne();
 			}
 			else {
 				// A read of 0 bytes means the peer closed, so a reconnect is requested.

@@ -77,6 +77,8 @@ public class GameServer {
         Say("serving " + Host + ": game " + GamePort + ", http " + HttpPort + ", voice " + VoicePort);
     }
 
+    // Each client sees its connection closed (a read of 0); a bare Close while the connection's
+    // thread waits in Receive would reset it instead.
     public void Stop() {
         running = false;
         foreach (TcpListener l in listeners) l.Stop();
@@ -84,7 +86,7 @@ public class GameServer {
         lock (gate) {
             foreach (Connection c in conns) {
                 c.Queue.CompleteAdding();
-                try { c.Sock.Close(); } catch (Exception) { }
+                try { c.Sock.Shutdown(SocketShutdown.Both); c.Sock.Close(); } catch (Exception) { }
             }
             conns.Clear();
         }
