@@ -6,7 +6,9 @@ using Xunit;
 
 // The project's own packets, JsonUnity and UnityPlugin, through the scripts that use them: the PC
 // login's packet as SocketClient.SendData puts it on the wire, and the server's replies as
-// SocketClient reads them into its 20480-byte buffer and Login.OnReceiveSocket decodes them.
+// SocketClient reads them into its 20480-byte buffer and Login.OnReceiveSocket decodes them. The
+// server here greets the moment it accepts, so the greeting often waits before SocketClient's first
+// receive (which .NET then completes inside the connect callback).
 public class OwnCodeTests : IDisposable
 {
     public void Dispose()

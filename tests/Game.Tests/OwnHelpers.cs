@@ -1,5 +1,6 @@
 // Helpers for OwnCodeTests and StartupTests: a one-client game server the test speaks for, what the
-// stand-in server logs, and the Login scene pointed at another game port.
+// stand-in server logs, the Login scene pointed at a game port, a scene of a test's own objects, and
+// the clean-up after each test.
 using System;
 using System.IO;
 using System.Net;
@@ -10,7 +11,7 @@ using poker.Core.Packet;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-// Takes one client on a free port of the test address, greets it with the given text (as one
+// Takes one client on a free port of the test address, greets it at once with the given text (as one
 // UnityPlugin blob) and then reads and writes blobs, so a test sees exactly what the client sent.
 public sealed class FakeGameServer : IDisposable
 {
@@ -32,7 +33,7 @@ public sealed class FakeGameServer : IDisposable
                 client.ReceiveTimeout = 15000;
                 client.Send(UnityPlugin.CompressUnity(Encoding.UTF8.GetBytes(greeting)));
             }
-            catch (SocketException)
+            catch (Exception)
             {
             }
             greeted.Set();
@@ -121,6 +122,7 @@ public static class Own
     // when its SocketClient is destroyed, and Login.Start keeps a connected one with its old SocketClient.
     public static void StartLoginOn(int port, Action fresh = null)
     {
+        // The stand-in server's page is the reachability check before every connect.
         GameServer s = Harness.Server;
         Harness.Fresh();
         if (fresh != null)
@@ -129,10 +131,7 @@ public static class Own
         }
         Login last = Scenes.login;
         Load("Login", () => !ReferenceEquals(Scenes.login, last));
-        if (SocketClient._clientSocket != null)
-        {
-            SocketClient._clientSocket.Close();
-        }
+        CloseSocket();
         BaseGame.bServerOnline = false;
         Scenes.login.GetComponent<SocketClient>().port = port;
         Harness.RunUntil(() => BaseGame.bServerOnline);
@@ -155,7 +154,7 @@ public static class Own
     }
 
     // A scene of the given objects under a "UI Root", loaded and started.
-    public static GameObject LoadScene(string name, Action<GameObject> build)
+    public static void LoadScene(string name, Action<GameObject> build)
     {
         GameObject root = null;
         Harness.Fresh();
@@ -166,23 +165,29 @@ public static class Own
         });
         Load(name, () => root != null);
         Host.RunFrame();
-        return root;
     }
 
-    // After a test: the socket closed and an empty scene loaded, so nothing of this test still runs
+    // After a test: an empty scene loaded and the socket closed, so nothing of this test still runs
     // or answers in the next one.
     public static void Leave()
+    {
+        Host.AddScene("Empty", () => { });
+        Load("Empty", () => Harness.Scene == "Empty");
+        CloseSocket();
+        BaseGame.bServerOnline = false;
+        BaseGame._isReconnecting = false;
+        BaseGame.isInternetBroken = false;
+    }
+
+    // Closes the last socket (a reconnect in the last scene's final frame may have opened it) and
+    // gives its receive callback time to run now rather than in the next login.
+    static void CloseSocket()
     {
         if (SocketClient._clientSocket != null)
         {
             SocketClient._clientSocket.Close();
         }
-        Host.AddScene("Empty", () => { });
-        Load("Empty", () => Harness.Scene == "Empty");
-        Harness.Frames(5);
-        BaseGame.bServerOnline = false;
-        BaseGame._isReconnecting = false;
-        BaseGame.isInternetBroken = false;
+        Thread.Sleep(50);
     }
 
     // The last scene runs one more frame with the cleared state, and a load it asks for then wins:

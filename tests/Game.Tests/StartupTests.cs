@@ -23,20 +23,28 @@ public class StartupTests : IDisposable
     [Fact]
     public void TheUpdateCheckAsksForThisAppsLatestVersion()
     {
+        FieldInfo url = typeof(Launcher).GetField("url", BindingFlags.NonPublic | BindingFlags.Instance);
+        Assert.NotNull(url);
         TcpListener http = new TcpListener(IPAddress.Parse(Harness.Address), 0);
         http.Start();
         string request = "";
         Thread serve = new Thread(() =>
         {
-            using (Socket s = http.AcceptSocketAsync().Result)
+            try
             {
-                byte[] one = new byte[1];
-                while (!request.EndsWith("\r\n\r\n") && s.Receive(one) == 1)
+                using (Socket s = http.AcceptSocketAsync().Result)
                 {
-                    request += (char)one[0];
+                    byte[] one = new byte[1];
+                    while (!request.EndsWith("\r\n\r\n") && s.Receive(one) == 1)
+                    {
+                        request += (char)one[0];
+                    }
+                    s.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: 17\r\n"
+                        + "Connection: close\r\n\r\n{\"version\":\"2.0\"}"));
                 }
-                s.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: 17\r\n"
-                    + "Connection: close\r\n\r\n{\"version\":\"2.0\"}"));
+            }
+            catch (Exception)
+            {
             }
         });
         serve.Start();
@@ -46,8 +54,7 @@ public class StartupTests : IDisposable
             launcher = Scenes.Child(root, "Launcher").AddComponent<Launcher>();
             launcher.valueLabel = Scenes.Label(root, "valueLabel");
             launcher.slider = Scenes.Child(root, "slider").AddComponent<UISlider>();
-            typeof(Launcher).GetField("url", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(launcher, "http://" + Harness.Address + ":" + ((IPEndPoint)http.LocalEndpoint).Port + "/apps/latest/");
+            url.SetValue(launcher, "http://" + Harness.Address + ":" + ((IPEndPoint)http.LocalEndpoint).Port + "/apps/latest/");
         });
         serve.Join(15000);
         http.Stop();
@@ -98,24 +105,27 @@ public class StartupTests : IDisposable
     [Fact]
     public void TheAgreementTickTurnsTheWeChatButtonOnAndOff()
     {
-        Own.StartLogin();
-        Login login = Scenes.login;
-        login.LoadAgreeObject();
-        Assert.True(login.AgreeObject.activeSelf);
-        login.HideAgreeObject();
-        Assert.False(login.AgreeObject.activeSelf);
+        using (ServerLog log = new ServerLog())
+        {
+            Own.StartLogin();
+            Login login = Scenes.login;
+            login.LoadAgreeObject();
+            Assert.True(login.AgreeObject.activeSelf);
+            login.HideAgreeObject();
+            Assert.False(login.AgreeObject.activeSelf);
 
-        GameObject wechat = login.LoginObject.transform.Find("BtnLoginWithWeChat").gameObject;
-        login.EnableWechat();
-        Assert.True(wechat.GetComponent<UIButton>().isEnabled);
-        Assert.Equal((Color)new Color32(255, 255, 255, 255), wechat.GetComponent<UISprite>().color);
-        login.EnableWechat();
-        Assert.False(wechat.GetComponent<UIButton>().isEnabled);
-        Assert.Equal((Color)new Color32(200, 200, 200, 255), wechat.GetComponent<UISprite>().color);
+            GameObject wechat = login.LoginObject.transform.Find("BtnLoginWithWeChat").gameObject;
+            login.EnableWechat();
+            Assert.True(wechat.GetComponent<UIButton>().isEnabled);
+            Assert.Equal((Color)new Color32(255, 255, 255, 255), wechat.GetComponent<UISprite>().color);
+            login.EnableWechat();
+            Assert.False(wechat.GetComponent<UIButton>().isEnabled);
+            Assert.Equal((Color)new Color32(200, 200, 200, 255), wechat.GetComponent<UISprite>().color);
 
-        wechat.SendMessage("OnClick");
-        Harness.Frames(25);
-        Assert.Equal("Login", Harness.Scene);
+            wechat.SendMessage("OnClick");
+            Harness.Frames(50);
+            Assert.DoesNotContain(" 92 ", log.Text);
+        }
     }
 
     // In the editor the WeChat button logs in as "Editor" with the test name of this machine's address.
@@ -284,7 +294,7 @@ public class StartupTests : IDisposable
             byte[] wav = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "voice.wav"));
             int samples = BitConverter.ToInt32(wav, 40) / 2;
             Assert.True(samples >= 44100 / 5, "recorded " + samples + " samples");
-            AudioSource speaker = Scenes.main.GetComponent<AudioSource>() ?? Scenes.main.gameObject.AddComponent<AudioSource>();
+            AudioSource speaker = Scenes.main.gameObject.AddComponent<AudioSource>();
             Scenes.main.voiceChatAudio = speaker;
             Scenes.main.StartCoroutine("PlayVoiceChat");
             Harness.RunUntil(() => speaker.isPlaying);
