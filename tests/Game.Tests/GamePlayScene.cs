@@ -55,6 +55,18 @@ public static class GamePlayScene
         {
             Host.PlaceBlankSprites("Res/New/GamePlay/ScoreMode_" + i, 1);
         }
+        // The shots at the result: the guns' animations (15 frames, three shots of five) and the holes.
+        Sprite[] frames = Host.PlaceBlankSprites("Res/Gun/Plist1", 15);
+        foreach (string gun in new string[] { "GunAni_RG_Right", "GunAni_SG_RightTop" })
+        {
+            GameObject prefab = Host.Prefab("Prefabs/" + gun);
+            prefab.AddComponent<UI2DSprite>().sprite2D = frames[0];
+            prefab.AddComponent<UI2DSpriteAnimation>().frames = frames;
+        }
+        for (int i = 1; i <= 3; i++)
+        {
+            Host.Prefab("Prefabs/BulletHoleSprite" + i).AddComponent<AudioSource>();
+        }
         Host.AddScene("GamePlay", Build);
     }
 
@@ -89,6 +101,7 @@ public static class GamePlayScene
         pleasePlay = c.lblPleasePlay.gameObject;
         pleasePlay.AddComponent<AudioSource>();
         g.sprStartCompareCard = c.lblStartCompareCard = Sprite(bg, "StartCompareCard");
+        c.lblStartCompareCard.gameObject.AddComponent<AudioSource>();
         g.sprMenuShow = c.MenuShowSprite = Sprite(bg, "MenuShow");
         g.sprMenuHide = c.MenuHideSprite = Sprite(bg, "MenuHide");
         g.sprReadyButton = Sprite(bg, "ReadyButton");
@@ -135,7 +148,9 @@ public static class GamePlayScene
             }
             Face(seat);
             Scenes.Hidden(seat, "BulletPanel").AddComponent<UIPanel>();
-            Scenes.Child(seat, "AniPanel").AddComponent<UIPanel>();
+            GameObject shots = Scenes.Child(seat, "AniPanel");
+            shots.AddComponent<UIPanel>();
+            shots.AddComponent<AudioSource>();
         }
         g.playerPanels = c.playerPanels = seats;
 
@@ -205,8 +220,9 @@ public static class GamePlayScene
         }
         g.RoomInfoPanelObject = info;
 
-        // Beside the background: the round scores, the final result, the special-hand alert and the
-        // room-close vote, which CardArrange finds from its grandparent.
+        // Beside the background: the round scores (each line's name, scores, special mark and small
+        // cards), the final result, the special-hand alert, the room-close vote (which CardArrange
+        // finds from its grandparent) and the compare panels.
         GameObject score = Scenes.Hidden(root, "ScorePanel");
         score.AddComponent<UIPanel>();
         GameObject result = Scenes.Hidden(root, "ResultPanel");
@@ -215,10 +231,21 @@ public static class GamePlayScene
         g.gameResult_PlayerPanelLists = new GameObject[6];
         for (int i = 0; i < 6; i++)
         {
-            Sprite(Scenes.Child(score, "Player" + (i + 1) + "_Score_Panel"), "Creater");
+            GameObject line = Scenes.Child(score, "Player" + (i + 1) + "_Score_Panel");
+            Sprite(line, "Creater");
+            Sprite(line, "Player_None_Back");
+            foreach (string name in new string[] { "Label_Name", "Label_ThisPlayScore", "Label_AllScore", "SpecialCard" })
+            {
+                Scenes.Label(line, name);
+            }
+            Cards(Panel(line, "Result_Card_Panel").gameObject, false);
             GameObject all = g.gameResult_PlayerPanelLists[i] = Scenes.Child(result, "Player" + (i + 1) + "_AllScore_Panel");
             Sprite(all, "Creater");
             Face(all);
+            foreach (string name in new string[] { "Label_Name", "Label_AccountID", "Label_AllScore" })
+            {
+                Scenes.Label(all, name);
+            }
         }
         result.AddComponent<GameResultDlg>().GameResultPanels = g.gameResult_PlayerPanelLists;
         GameObject special = Scenes.Child(root, "SpecialPanel");
@@ -242,7 +269,42 @@ public static class GamePlayScene
             c.AgreePanelInfos[i] = Scenes.Child(vote, "AgreePanelInfo" + (i + 1));
             Scenes.Label(c.AgreePanelInfos[i], "CurUserName");
             Scenes.Label(c.AgreePanelInfos[i], "CurUserState");
-            c.CompareCardPanelList[i] = Scenes.Child(root, "CompareCardPanel" + (i + 1));
+
+            // A compare panel: 13 cards, the rows' hand types and scores, the special titles and score.
+            GameObject compare = c.CompareCardPanelList[i] = Scenes.Child(root, "CompareCardPanel" + (i + 1));
+            Cards(compare, true);
+            for (int r = 1; r <= 3; r++)
+            {
+                Sprite(compare, "ScoreMode" + r).gameObject.AddComponent<AudioSource>();
+                Scenes.Hidden(compare, "lblScoreSum_" + r).AddComponent<UILabel>();
+            }
+            for (int t = 1; t <= 14; t++)
+            {
+                Scenes.Hidden(compare, "SpecialCardTitle_" + t).AddComponent<UISprite>();
+            }
+            Scenes.Label(compare, "lblSpecialScore");
+        }
+    }
+
+    // The 13 card slots of a compare panel (which flip over with two scale tweens, off until used)
+    // or of a round-table line.
+    static void Cards(GameObject panel, bool flips)
+    {
+        for (int r = 1; r <= 3; r++)
+        {
+            for (int i = 1; i <= (r == 1 ? 3 : 5); i++)
+            {
+                GameObject card = Scenes.Child(panel, r + "_" + i);
+                card.AddComponent<UI2DSprite>();
+                for (int t = 0; flips && t < 2; t++)
+                {
+                    TweenScale flip = card.AddComponent<TweenScale>();
+                    flip.enabled = false;
+                    flip.duration = 0.2f;
+                    flip.to = new Vector3(t, 1, 1);
+                    flip.from = new Vector3(1 - t, 1, 1);
+                }
+            }
         }
     }
 
@@ -296,6 +358,52 @@ public static class GamePlayScene
         main.ItemCountLabel.text = create.CalcDiamondForCreate(mode, 10, seatCount).ToString();
         create.ShowGamePlayScene();
         Harness.RunUntil(() => Harness.Scene == "GamePlay" && BaseGame._socket.gameManager == background);
+    }
+
+    // A table of RawClients only: the first creates the room, the others join, and all have entered.
+    public static RawClient[] RawTable(int count, out string number)
+    {
+        RawClient[] table = new RawClient[count];
+        for (int i = 0; i < count; i++)
+        {
+            table[i] = new RawClient(Harness.NewNick("Seat"));
+        }
+        Harness.Server.GiveBonus(table[0].Nick, 100);
+        NewRoomInfo room = new NewRoomInfo();
+        room.reqID = 105;
+        room.peopleCount = count;
+        room.RoundCount = 10;
+        table[0].Send(room);
+        number = table[0].Receive<SocketPacket>(105).reqData;
+        for (int i = 1; i < count; i++)
+        {
+            table[i].Send(107, number);
+            table[i].Receive(107);
+        }
+        foreach (RawClient raw in table)
+        {
+            raw.Send(108, number);
+        }
+        table[0].Receive(106);
+        return table;
+    }
+
+    // This device, online at the Login scene, takes over a seat: it keeps the nickname and the card
+    // mode of its last room, asks the server to restore the game (99) and lands at the table.
+    public static void Resume(string nick)
+    {
+        Register();
+        Harness.StartLogin();
+        // The Login scene sometimes connects twice in a row (seen when a test follows another: the
+        // first connection is reset), so the restore request waits until the connection settles.
+        Harness.Frames(100);
+        Harness.RunUntil(() => BaseGame.bServerOnline && !BaseGame._isReconnecting);
+        PlayerPrefs.SetString("NickName", nick);
+        PlayerPrefs.SetString("CardGameMode", "0");
+        cards = null;
+        Scenes.login.StartCoroutine("GameRestore");
+        Harness.RunUntil(() => Harness.Scene == "GamePlay" && cards != null && BaseGame._socket.gameManager == cards);
+        Harness.Frames(2);
     }
 
     // RawClients join the room by its number (faces 1, 2, ...) and enter it.

@@ -46,7 +46,6 @@ public class TableRoundTests
                 Harness.RunUntil(() => GamePlayScene.arrangePanel.activeSelf);
                 return;
             }
-            AddResultObjects();
             Submit(others[0]);
             GamePlayScene.cards.Touch_SpecialOkButton();
             Assert.False(special.activeSelf);
@@ -92,7 +91,6 @@ public class TableRoundTests
         RawClient[] others = GamePlayScene.CreateTable(nick, 2);
         try
         {
-            AddResultObjects();
             int[,] rows = { { 2, -1, 3 }, { -2, 1, -3 } };
             Ready(others);
             PlayRound(others, text =>
@@ -153,7 +151,6 @@ public class TableRoundTests
         Host.FrameTime = 0.1f;
         try
         {
-            AddResultObjects();
             CardArrange c = GamePlayScene.cards;
             Scenes.Button(c.GameAllResultButton, c, "Touch_ThisGameEnd");
             GameObject table = ScoreTable();
@@ -233,7 +230,6 @@ public class TableRoundTests
                 return;
             }
             Host.FrameTime = 0.1f;
-            AddResultObjects();
             Ready(others);
             PlayRound(others);
             Harness.RunUntil(() => ScoreTable().activeSelf);
@@ -602,69 +598,6 @@ public class TableRoundTests
         };
         other.Send(hand);
         Harness.RunUntil(() => GamePlayScene.seats[1].transform.Find("CardArrangeComplete").gameObject.activeSelf);
-    }
-
-    // The objects of the compare and result panels the scripts find by name (GamePlayScene builds
-    // the panels): each compare panel's 13 cards, hand types, row scores, special titles and score;
-    // each round-table line's name, scores, special mark and small cards; each final line's labels.
-    static void AddResultObjects()
-    {
-        CardArrange c = GamePlayScene.cards;
-        Transform root = c.transform.parent.parent;
-        c.lblStartCompareCard.gameObject.AddComponent<AudioSource>();
-        for (int i = 0; i < 6; i++)
-        {
-            GameObject compare = c.CompareCardPanelList[i];
-            AddCards(compare, true);
-            for (int r = 1; r <= 3; r++)
-            {
-                Scenes.Child(compare, "ScoreMode" + r).AddComponent<UISprite>().gameObject.AddComponent<AudioSource>();
-                Scenes.Hidden(compare, "lblScoreSum_" + r).AddComponent<UILabel>();
-            }
-            for (int t = 1; t <= 14; t++)
-            {
-                Scenes.Child(compare, "SpecialCardTitle_" + t).AddComponent<UISprite>();
-            }
-            Scenes.Label(compare, "lblSpecialScore");
-
-            GameObject line = root.Find("ScorePanel").Find("Player" + (i + 1) + "_Score_Panel").gameObject;
-            Scenes.Child(line, "Player_None_Back").AddComponent<UISprite>();
-            foreach (string name in new[] { "Label_Name", "Label_ThisPlayScore", "Label_AllScore", "SpecialCard" })
-            {
-                Scenes.Label(line, name);
-            }
-            GameObject small = Scenes.Child(line, "Result_Card_Panel");
-            small.AddComponent<UIPanel>();
-            AddCards(small, false);
-
-            GameObject all = root.Find("ResultPanel").Find("Player" + (i + 1) + "_AllScore_Panel").gameObject;
-            foreach (string name in new[] { "Label_Name", "Label_AccountID", "Label_AllScore" })
-            {
-                Scenes.Label(all, name);
-            }
-        }
-    }
-
-    // The 13 card slots of a compare panel (which flip over with two scale tweens, off until used)
-    // or of a round-table line.
-    static void AddCards(GameObject panel, bool flips)
-    {
-        for (int r = 1; r <= 3; r++)
-        {
-            for (int i = 1; i <= (r == 1 ? 3 : 5); i++)
-            {
-                GameObject card = Scenes.Child(panel, r + "_" + i);
-                card.AddComponent<UI2DSprite>();
-                for (int t = 0; flips && t < 2; t++)
-                {
-                    TweenScale flip = card.AddComponent<TweenScale>();
-                    flip.enabled = false;
-                    flip.duration = 0.2f;
-                    flip.to = new Vector3(t, 1, 1);
-                    flip.from = new Vector3(1 - t, 1, 1);
-                }
-            }
-        }
     }
 
     // A bubble (message or emoticon) over a seat: it shows, and is gone after the given seconds.
