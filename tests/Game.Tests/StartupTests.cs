@@ -258,28 +258,17 @@ public class StartupTests : IDisposable
     [Fact]
     public void AVoiceMessageReachesTheTableAndPlays()
     {
-        using (RawClient creator = new RawClient(Harness.NewNick("Talk")))
-        using (RawClient joiner = new RawClient(Harness.NewNick("Hear")))
+        RawClient[] others = GamePlayScene.CreateTable(Harness.NewNick("Voice"), 2);
+        try
         {
-            NewRoomInfo room = new NewRoomInfo();
-            room.reqID = 105;
-            room.peopleCount = 2;
-            room.RoundCount = 10;
-            creator.Send(room);
-            string table = creator.Receive<RoundInfo>(105).playtable.tableID.ToString();
-            joiner.Send(107, table);
-            joiner.Receive(107);
-            creator.Send(108, table);
-            joiner.Send(108, table);
-
-            Own.LoginAs(Harness.NewNick("Voice"));
-            PlayerPrefs.SetString("RoomNumber", table);
-            GameObject root = Scenes.main.transform.parent.gameObject;
-            GameObject voice = Scenes.Child(root, "VoicePanel");
+            string table = PlayerPrefs.GetString("RoomNumber");
+            GameObject voice = Scenes.Child(GamePlayScene.cards.transform.parent.gameObject, "VoicePanel");
+            voice.SetActive(false);
             voice.AddComponent<AudioSource>();
             MicRec mic = voice.AddComponent<MicRec>();
             mic.m_PauseButton = Scenes.Child(voice, "VoiceButton");
             mic.volumnObject = Scenes.Hidden(voice, "Volume");
+            voice.SetActive(true);
             Host.RunFrame();
 
             mic.m_PauseButton.SendMessage("OnPress", true);
@@ -288,18 +277,19 @@ public class StartupTests : IDisposable
             mic.m_PauseButton.SendMessage("OnPress", false);
             Assert.False(mic.volumnObject.activeSelf);
             Harness.Frames(60);
-            Assert.Equal(table, creator.Receive<SocketPacket>(116).reqData);
-            Assert.Equal(table, joiner.Receive<SocketPacket>(116).reqData);
+            Assert.Equal(table, others[0].Receive<SocketPacket>(116).reqData);
 
+            // The table's receiver gets the 116 too (one machine, one address) and plays the file.
             byte[] wav = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "voice.wav"));
             int samples = BitConverter.ToInt32(wav, 40) / 2;
             Assert.True(samples >= 44100 / 5, "recorded " + samples + " samples");
-            AudioSource speaker = Scenes.main.gameObject.AddComponent<AudioSource>();
-            Scenes.main.voiceChatAudio = speaker;
-            Scenes.main.StartCoroutine("PlayVoiceChat");
-            Harness.RunUntil(() => speaker.isPlaying);
-            Assert.Equal(samples, speaker.clip.samples);
-            Assert.Equal(44100, speaker.clip.frequency);
+            Harness.RunUntil(() => GamePlayScene.cards.voiceChatAudio != null && GamePlayScene.cards.voiceChatAudio.isPlaying);
+            Assert.Equal(samples, GamePlayScene.cards.voiceChatAudio.clip.samples);
+            Assert.Equal(44100, GamePlayScene.cards.voiceChatAudio.clip.frequency);
+        }
+        finally
+        {
+            GamePlayScene.Leave(others);
         }
     }
 
