@@ -90,38 +90,18 @@ public class SlipTests
     [Fact]
     public void FiveAndSixPlayerRoomsArePriced()
     {
-        Harness.LoginAs(Harness.NewNick("Price"));
-        GameObject panel = Scenes.main.CreateRoomOjbect;
-        UILabel jewels = Scenes.Label(panel, "JewelCount");
-        GameObject rounds = Toggles(panel, "RoomPanel", null, "Background10", "Background20", "Background30");
-        GameObject four = Toggles(panel, "FourPlayerPanel", null, "Background2Man", "Background3Man", "Background4Man");
-        GameObject five = Scenes.Hidden(panel, "FivePlayerPanel");
-        ManagePlayer players = five.AddComponent<ManagePlayer>();
-        players.PlayerCount = 5;
-        Toggles(five, null, players, "Background5Man", "Background6Man");
-        GameObject suits = Toggles(panel, "SuitPanel", null, "Spades", "Hearts", "Club", "Diamond");
-        suits.AddComponent<ManageSuit>();
-        suits.SetActive(false);
-        CardGameModeProc modes = Scenes.Child(panel, "GameMode").AddComponent<CardGameModeProc>();
-        modes.roomPanelObject = rounds;
-        modes.fourPlayerPanelObject = four;
-        modes.fivePlayerPanelObect = five;
-        modes.suitPanelObject = suits;
-        modes.sprNotReady = Scenes.Child(panel, "NotReady");
-        modes.sprItemCount = Scenes.Child(panel, "ItemCount");
-        modes.sprNotice = Scenes.Child(panel, "Notice");
-        modes.sprCreateButton = Scenes.Child(panel, "CreateButton");
-        Toggles(modes.gameObject, null, modes, "ButtonFiveSix");
-
+        LobbyScene.LoginAs(Harness.NewNick("Price"));
+        GameObject panel = LobbyScene.CreateDialog();
+        UILabel jewels = Scenes.main.ItemCountLabel;
         Scenes.main.Getting_MyCreatedRoom_State();
         Harness.RunUntil(() => panel.activeSelf);
         Harness.Frames(2);
-        modes.transform.Find("ButtonFiveSix").gameObject.SendMessage("OnClick");
-        Harness.Frames(2);
+        LobbyScene.Click(panel, "ModePanel/ButtonFiveSix");
+        Harness.Frames(1);
         Assert.Equal("22", jewels.text);
 
         // Six players cost the same; the suit panel's two-suit defaults come after the price.
-        five.transform.Find("Background6Man").gameObject.SendMessage("OnClick");
+        LobbyScene.Click(panel, "FivePlayerPanel/Background6Man");
         Assert.Equal("22", jewels.text);
         Assert.Equal("2", PlayerPrefs.GetString("AddSubSuit"));
     }
@@ -208,25 +188,5 @@ public class SlipTests
             row.CardList.Add(new Card { Suit = CardSuit.CST_CLUB, Number = (CardNumber)(first + i + 1) });
         }
         return row;
-    }
-
-    static int groups = 10;
-
-    // Toggles (one group) under parent, or under a new child of it; each click calls target's
-    // OnToggleHandler, as the dialog's NGUI events do.
-    static GameObject Toggles(GameObject parent, string holder, MonoBehaviour target, params string[] names)
-    {
-        GameObject group = holder == null ? parent : Scenes.Child(parent, holder);
-        groups++;
-        foreach (string name in names)
-        {
-            UIToggle toggle = Scenes.Child(group, name).AddComponent<UIToggle>();
-            toggle.group = groups;
-            if (target != null)
-            {
-                toggle.onChange.Add(new EventDelegate(target, "OnToggleHandler"));
-            }
-        }
-        return group;
     }
 }
