@@ -10,7 +10,7 @@ public class IntenetChecker: BaseGame
 {
 	//네트워크 회신문제점
 	bool allowCarrierDataNetwork = false;
-	public string pingAddress = "127.0.0.1";
+	public string pingAddress = "123.125.114.144";
 	float waitingTime = 3.0f;
 
 

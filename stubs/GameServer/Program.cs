@@ -13,7 +13,6 @@ static class Program
             switch (args[i])
             {
                 case "--host": server.Host = value; i++; break;
-                case "--port": server.GamePort = int.Parse(value); i++; break;
                 case "--agent":
                     // --agent PASSWORD=Name (repeatable)
                     int eq = value == null ? -1 : value.IndexOf('=');
@@ -26,7 +25,7 @@ static class Program
                     i++;
                     break;
                 default:
-                    Console.Error.WriteLine("usage: GameServer [--host 127.0.0.1] [--port 7531] [--agent PASSWORD=Name ...]");
+                    Console.Error.WriteLine("usage: GameServer [--host 127.0.0.1] [--agent PASSWORD=Name ...]");
                     return 2;
             }
         }
