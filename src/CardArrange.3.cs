@@ -249,11 +249,11 @@ public partial class CardArrange : BaseGame {
 											if (copyTempSortedPosition[m] == -1)
 												continue;
 											
-											// The same rule as the upward search: rank 3 followed
-											// by rank 12 also completes the run. For example,
-											// ranks 3,2,1,0 followed by a card further on with
-											// rank 12.
-											if (copyTempSortedPosition[l] == copyTempSortedPosition[m] + 1 || (copyTempSortedPosition[l] == 3 && copyTempSortedPosition[m] == 12)) {
+											// The same rule as the upward search, read downward:
+											// rank 0 followed by rank 12 also completes the run.
+											// For example, ranks 3,2,1,0 followed by a card
+											// further on with rank 12.
+											if (copyTempSortedPosition[l] == copyTempSortedPosition[m] + 1 || (copyTempSortedPosition[l] == 0 && copyTempSortedPosition[m] == 12)) {
 												
 												List<int> temp = new List<int>();
 												List<int> temp_idx = new List<int>();
@@ -460,6 +460,12 @@ public partial class CardArrange : BaseGame {
 						break;
 
 					case 3:
+						temp_idx.Add (TwoCard_3_Idx[i][0]);
+						temp_idx.Add (TwoCard_3_Idx[i][1]);
+						temp_idx.Add (ThreeCard_3_Idx[j][0]);
+						temp_idx.Add (ThreeCard_3_Idx[j][1]);
+						temp_idx.Add (ThreeCard_3_Idx[j][2]);
+
 						ThreeTwoCard_3.Add (temp);
 						ThreeTwoCard_3_Idx.Add (temp_idx);
 						break;
