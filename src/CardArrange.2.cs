@@ -298,7 +298,7 @@ public partial class CardArrange : BaseGame {
                     }
                 }
             }
-            else if(int.Parse(shootingAniNumber) == tmp / 3 - 1) // 每个角度的枪，3发子弹的最后一个「表示子弹的动作结束的地方」
+            else if(int.Parse(shootingAniNumber) == tmp / 3 - 1 && nLastGunFireAniNumber != tmp / 3 - 1) // 每个角度的枪，3发子弹的最后一个「表示子弹的动作结束的地方」
               {
                 nGunFireAniCount++;
                 if(nGunFireAniCount == 3) {
@@ -307,6 +307,8 @@ public partial class CardArrange : BaseGame {
                     bAnimationEnded = true;
                 }
             }
+            // A frame stays up for several Updates; the end of a shot counts only on the first.
+            nLastGunFireAniNumber = int.Parse(shootingAniNumber);
         }
 
         #region 大板炮
@@ -373,6 +375,47 @@ public partial class CardArrange : BaseGame {
             string spriteImageName = imageCom.sprite2D.name;
             if(spriteImageName == "Plist10_3") {
                 GameObject.DestroyObject(MachineGunBulletObj3);
+                // At a five or six player table the fourth and fifth targets follow.
+                if(PanelIndexToShoot_MachineGun.Count > 3) {
+                    curShootingAniPanel = playerPanels[PanelIndexToShoot_MachineGun[3]].transform.Find("BulletPanel").gameObject.GetComponent<UIPanel>();
+                    curShootingAniPanel.gameObject.SetActive(true);
+                    MachineGunBulletObj4 = AddPrefabsForGun("ShootingMachineGun", new Vector3(-500, 150), curShootingAniPanel.transform);
+                    return;
+                }
+                KillKillKillLabel.SetActive(false);
+
+                GameObject.DestroyObject(MachineGunAniObj);
+
+                ReadyButton.SetActive(false);
+
+                DisplayThisGameResult();
+            }
+        }
+        if(MachineGunBulletObj4 != null) {
+            UI2DSprite imageCom = MachineGunBulletObj4.transform.GetComponent<UI2DSprite>();
+            string spriteImageName = imageCom.sprite2D.name;
+            if(spriteImageName == "Plist10_3") {
+                GameObject.DestroyObject(MachineGunBulletObj4);
+                if(PanelIndexToShoot_MachineGun.Count > 4) {
+                    curShootingAniPanel = playerPanels[PanelIndexToShoot_MachineGun[4]].transform.Find("BulletPanel").gameObject.GetComponent<UIPanel>();
+                    curShootingAniPanel.gameObject.SetActive(true);
+                    MachineGunBulletObj5 = AddPrefabsForGun("ShootingMachineGun", new Vector3(-500, 150), curShootingAniPanel.transform);
+                    return;
+                }
+                KillKillKillLabel.SetActive(false);
+
+                GameObject.DestroyObject(MachineGunAniObj);
+
+                ReadyButton.SetActive(false);
+
+                DisplayThisGameResult();
+            }
+        }
+        if(MachineGunBulletObj5 != null) {
+            UI2DSprite imageCom = MachineGunBulletObj5.transform.GetComponent<UI2DSprite>();
+            string spriteImageName = imageCom.sprite2D.name;
+            if(spriteImageName == "Plist10_3") {
+                GameObject.DestroyObject(MachineGunBulletObj5);
                 KillKillKillLabel.SetActive(false);
 
                 GameObject.DestroyObject(MachineGunAniObj);

@@ -589,13 +589,12 @@ public partial class CardArrange : BaseGame
             // RoundScoresForPlayerPanel, AllScoresForFinalResultPanel는 정보 받아오고 Shooting Animation 진행해서(LetsSorting 통해서) UI패널에 출력되도록 하는 것임
             for (int i = 0; i < PlayerCount; i++)
             {
-                // Overwritten on each pass, so only the last player in the list decides
-                // specialCardExist.
+                // Cleared at the first player and set by any player with a special hand.
                 if (newRoundInfo.playtable.playerList[i].specialScore > 0)
                 {
                     specialCardExist = true;
                 }
-                else
+                else if (i == 0)
                 {
                     specialCardExist = false;
                 }

@@ -297,6 +297,9 @@ public partial class CardArrange : BaseGame {
 
         int k = 0;
 
+        // The snapshot holds every agree so far, so the count is taken from it alone.
+        SetPrefs ("CurAgreePlayerCount", "0");
+
         for (int i = 0; i < newRoundInfo.playtable.playerList.Count; i++) {
             string thisPlayerName = newRoundInfo.playtable.playerList [i].nickName;
 
@@ -319,9 +322,9 @@ public partial class CardArrange : BaseGame {
                     lblCurUserName.text = thisPlayerName;
                     lblCurUserState.text = "同意";
 
-                    // The agree count is read from prefs and written back on each AGREE. It adds
-                    // to whatever value is already stored, and packet 110 "CANCEL" resets it to
-                    // "0".
+                    // The agree count is read from prefs and written back on each AGREE. It
+                    // counts up from the "0" set before the loop, and packet 110 "CANCEL" resets
+                    // it to "0".
                     CurAgreePlayerCount = int.Parse (GetPrefs ("CurAgreePlayerCount"));
                     CurAgreePlayerCount++;
                     SetPrefs ("CurAgreePlayerCount", CurAgreePlayerCount.ToString ());

@@ -280,6 +280,7 @@ public partial class CardArrange : BaseGame
 	public UIPanel EmoticScroll;
     
 	int nGunFireAniCount;
+    int nLastGunFireAniNumber;
 
     int myIdxInPlayerList;
 

@@ -55,13 +55,24 @@ public static class GamePlayScene
         {
             Host.PlaceBlankSprites("Res/New/GamePlay/ScoreMode_" + i, 1);
         }
-        // The shots at the result: the guns' animations (15 frames, three shots of five) and the holes.
+        // The shots at the result: the guns' animations (15 frames, three shots of five) and the holes;
+        // the machine gun's coming (to Plist9_20) and its shot at each target (to Plist10_3).
         Sprite[] frames = Host.PlaceBlankSprites("Res/Gun/Plist1", 15);
-        foreach (string gun in new string[] { "GunAni_RG_Right", "GunAni_SG_RightTop" })
+        foreach (string gun in new string[] { "GunAni_RG_Right", "GunAni_SG_RightTop", "GunAni_RG_Bottom", "GunAni_SG_Bottom", "GunAni_RG_Left", "GunAni_SG_LeftTop" })
         {
             GameObject prefab = Host.Prefab("Prefabs/" + gun);
             prefab.AddComponent<UI2DSprite>().sprite2D = frames[0];
             prefab.AddComponent<UI2DSpriteAnimation>().frames = frames;
+        }
+        Sprite[] coming = Host.PlaceBlankSprites("Res/Gun/Plist9", 21);
+        Sprite[] burst = Host.PlaceBlankSprites("Res/Gun/Plist10", 4);
+        foreach (string gun in new string[] { "ComingMachineGun", "ShootingMachineGun" })
+        {
+            GameObject prefab = Host.Prefab("Prefabs/" + gun);
+            Sprite[] gunFrames = gun == "ComingMachineGun" ? coming : burst;
+            prefab.AddComponent<UI2DSprite>().sprite2D = gunFrames[0];
+            prefab.AddComponent<UI2DSpriteAnimation>().frames = gunFrames;
+            prefab.AddComponent<AudioSource>();
         }
         for (int i = 1; i <= 3; i++)
         {
@@ -120,7 +131,7 @@ public static class GamePlayScene
         c.GameAllResultButton = Scenes.Hidden(bg, "GameAllResultButton");
         c.ThisGameEndButton = Scenes.Hidden(bg, "ThisGameEndButton");
         Scenes.Button(c.ThisGameEndButton, c, "Touch_ThisGameEnd");
-        c.MachineGunPanel = Scenes.Hidden(bg, "MachineGunPanel");
+        c.MachineGunPanel = Scenes.Child(bg, "MachineGunPanel");
         c.KillKillKillLabel = Scenes.Hidden(bg, "KillKillKillLabel");
         c.CloseFailedPanelObj = Scenes.Hidden(bg, "CloseFailedPanel");
 

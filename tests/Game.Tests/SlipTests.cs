@@ -170,6 +170,131 @@ public class SlipTests
         }
     }
 
+    // A shot at the result (two seats, this player shoots the other): the gun's animation comes to
+    // the end of its first shot (Plist1_4) three times before the shot is over, though each of its
+    // frames stays up for several frames of the game.
+    [Fact]
+    public void AShotPlaysTheGunsAnimationThreeTimes()
+    {
+        string number;
+        RawClient[] table = GamePlayScene.RawTable(2, out number);
+        try
+        {
+            GamePlayScene.Resume(table[0].Nick);
+            Result(result => result.playtable.playerList[0].targetPlayerList = new List<string> { table[1].Nick });
+
+            Transform shots = GamePlayScene.seats[0].transform.Find("AniPanel");
+            Harness.RunUntil(() => shots.Find("Ani_GunAni_SG_RightTop") != null);
+            int ends = 0;
+            string last = "";
+            for (Transform gun = shots.Find("Ani_GunAni_SG_RightTop"); gun != null; gun = shots.Find("Ani_GunAni_SG_RightTop"))
+            {
+                string frame = gun.GetComponent<UI2DSprite>().sprite2D.name;
+                if (frame == "Plist1_4" && last != frame)
+                {
+                    ends++;
+                }
+                last = frame;
+                Harness.Frames(1);
+            }
+            Assert.True(ends >= 3, "the shot ended after " + ends);
+        }
+        finally
+        {
+            GamePlayScene.Leave(table);
+        }
+    }
+
+    // A five-seat result where this player shoots every other seat: after the single shots the
+    // machine gun comes and shoots each of the four others in turn.
+    [Fact]
+    public void TheMachineGunAtAFiveSeatTableShootsEveryOtherSeat()
+    {
+        string number;
+        RawClient[] table = GamePlayScene.RawTable(5, out number);
+        try
+        {
+            GamePlayScene.Resume(table[0].Nick);
+            Result(result => result.playtable.playerList[0].targetPlayerList = new List<string> { table[1].Nick, table[2].Nick, table[3].Nick, table[4].Nick });
+
+            GameObject kill = GamePlayScene.cards.KillKillKillLabel;
+            Harness.RunUntil(() => kill.activeSelf, 60);
+            bool[] shot = new bool[5];
+            Harness.RunUntil(() =>
+            {
+                for (int seat = 1; seat < 5; seat++)
+                {
+                    shot[seat] |= GamePlayScene.seats[seat].transform.Find("BulletPanel").Find("Ani_ShootingMachineGun") != null;
+                }
+                return !kill.activeSelf;
+            });
+            for (int seat = 1; seat < 5; seat++)
+            {
+                Assert.True(shot[seat], "machine gun at seat " + (seat + 1));
+            }
+        }
+        finally
+        {
+            GamePlayScene.Leave(table);
+        }
+    }
+
+    // A close vote at four seats: another player's agree has reached this device when its
+    // connection drops; the restored vote shows that agree, and counts it once, so one more agree
+    // leaves the vote open for this player's answer.
+    [Fact]
+    public void AnAgreeBeforeADroppedConnectionCountsOnce()
+    {
+        string number;
+        RawClient[] table = GamePlayScene.RawTable(4, out number);
+        try
+        {
+            table[1].Send(100, number);
+            table[0].Receive(100);
+            GamePlayScene.Resume(table[1].Nick);
+            table[0].Send(109, "AfterGamePlay");
+            GameObject vote = GamePlayScene.cards.transform.parent.parent.Find("RoomCloseAgreeDlgPanel").gameObject;
+            Harness.RunUntil(() => vote.activeSelf);
+            table[2].Send(110, "OK");
+            Harness.RunUntil(() => VoteState(1) == "同意");
+
+            CardArrange before = GamePlayScene.cards;
+            SocketClient._clientSocket.Shutdown(System.Net.Sockets.SocketShutdown.Both);
+            Harness.RunUntil(() => GamePlayScene.cards != before && BaseGame._socket.gameManager == GamePlayScene.cards, 20);
+            vote = GamePlayScene.cards.transform.parent.parent.Find("RoomCloseAgreeDlgPanel").gameObject;
+            Harness.RunUntil(() => vote.activeSelf && VoteState(1) == "同意");
+
+            table[3].Send(110, "OK");
+            Harness.RunUntil(() => VoteState(2) == "同意" || !vote.activeSelf);
+            Assert.True(vote.activeSelf);
+            Assert.Equal("Opened", PlayerPrefs.GetString("CurGameState"));
+        }
+        finally
+        {
+            GamePlayScene.Leave(table);
+        }
+    }
+
+    // The round result as the socket would hand it over (the stand-in server scores no shots):
+    // every seat's rows, then edit.
+    static void Result(System.Action<RoundInfo> edit)
+    {
+        RoundInfo result = JsonUnity.JsonUnityDecode<RoundInfo>(PlayerPrefs.GetString("RoomAllData"));
+        result.reqID = 103;
+        foreach (ActivePlayer player in result.playtable.playerList)
+        {
+            player.layerCardList = new List<LayerCard> { Row(0, 3), Row(3, 5), Row(8, 5) };
+        }
+        edit(result);
+        GamePlayScene.cards.ReceiveMsg = JsonUnity.JsonUnityEncode(result) + "<!--ENDSOCKET-->";
+        GamePlayScene.cards.bReceiveSocket = true;
+    }
+
+    static string VoteState(int slot)
+    {
+        return GamePlayScene.cards.AgreePanelInfos[slot].transform.Find("CurUserState").GetComponent<UILabel>().text;
+    }
+
     static UILabel Bubble(int seat)
     {
         return GamePlayScene.seats[seat].transform.Find("lblMyMessage").GetComponent<UILabel>();
