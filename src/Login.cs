@@ -244,7 +244,9 @@ public class Login : BaseGame
                 string curAppVer = GetPrefs("AppVer");
                 string serverAppVer = recvPacket.reqUser;
 
-                if (curAppVer == "None") {
+                // "-1" marks an old-app prompt already shown; the next start (the updated app) takes the
+                // server's version as a first one.
+                if (curAppVer == "None" || curAppVer == "-1") {
                     SetPrefs("AppVer", serverAppVer);
                 } else {
                     if (!curAppVer.Equals(serverAppVer)) {

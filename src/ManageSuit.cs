@@ -82,9 +82,21 @@ public class ManageSuit : BaseGame
 
     public void OnToggleHandler()
     {
-        // NGUI fires this on uncheck too; only the newly checked toggle counts.
+        // NGUI fires this on uncheck too; only the newly checked toggle counts, except that in
+        // six-player mode an unchecked pick is dropped and the sub suit waits for a new one.
         if (!UIToggle.current.value)
         {
+            int index = SixSuitToggles.IndexOf(UIToggle.current);
+            if (index >= 0 && int.Parse(GetPrefs("ManCount")) == 6)
+            {
+                SixSuitToggles.RemoveAt(index);
+                suitNumList.RemoveAt(index);
+                if (suitNumList.Count == 1)
+                {
+                    SetPrefs("AddMainSuit", suitNumList[0].ToString());
+                }
+                SetPrefs("AddSubSuit", "-1");
+            }
             return;
         }
 

@@ -30,11 +30,11 @@ public class UserInfoDlg : BaseGame {
             lblUserName.text = strUserName;
         }
 
-        if (strUserName != "None") {
+        if (strUserID != "None") {
             lblUserID.text = strUserID;
         }
 
-        if (strUserName != "None") {
+        if (strUserIP != "None") {
             lblUserIP.text = strUserIP;
         }
 

@@ -115,6 +115,20 @@ public class LobbyTests : IDisposable
         Assert.False(shown.activeSelf);
     }
 
+    // J9, six players: unticking one of the two default suits drops it (the sub suit is unset again),
+    // and ticking it again picks it beside the other.
+    [Fact]
+    public void SixPlayerSuitsFollowUntickAndTickAgain()
+    {
+        GameObject dlg = OpenCreateDialog("Suits", 10);
+        LobbyScene.Click(dlg, "ModePanel/ButtonFiveSix", "FivePlayerPanel/Background6Man", "SuitPanel/Hearts");
+        Assert.Equal(new[] { "3", "-1" }, new[] { Pref("AddMainSuit"), Pref("AddSubSuit") });
+
+        LobbyScene.Click(dlg, "SuitPanel/Hearts");
+        Assert.True(dlg.transform.Find("SuitPanel").Find("Hearts").GetComponent<UIToggle>().value);
+        Assert.Equal(new[] { "3", "2" }, new[] { Pref("AddMainSuit"), Pref("AddSubSuit") });
+    }
+
     // J10: with a room of one's own, the join button's 107 CHECK shows AlertForJoinPanel (J11's other
     // branch) instead of the keypad; 105 CHECK answers the room's number, and the lobby rejoins it (107)
     // and opens GamePlay as its creator.

@@ -100,6 +100,16 @@ public class StartupTests : IDisposable
         }
     }
 
+    // After the old-app panel ("-1" kept), the updated app's next start takes the server's version and
+    // goes on to the login.
+    [Fact]
+    public void TheUpdatedAppStartsAfterTheOldAppPanel()
+    {
+        Own.StartLogin(() => PlayerPrefs.SetString("AppVer", "-1"));
+        Assert.False(Scenes.login.OldAppObject.activeSelf);
+        Assert.Equal(Harness.Server.Version, PlayerPrefs.GetString("AppVer"));
+    }
+
     // The agreement text opens and closes; each tick of the agreement box flips the WeChat button,
     // and a disabled one takes no click.
     [Fact]
