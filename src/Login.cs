@@ -244,9 +244,7 @@ public class Login : BaseGame
                 string curAppVer = GetPrefs("AppVer");
                 string serverAppVer = recvPacket.reqUser;
 
-                // "-1" marks an old-app prompt already shown; the next start (the updated app) takes the
-                // server's version as a first one.
-                if (curAppVer == "None" || curAppVer == "-1") {
+                if (curAppVer == "None") {
                     SetPrefs("AppVer", serverAppVer);
                 } else {
                     if (!curAppVer.Equals(serverAppVer)) {
@@ -312,6 +310,8 @@ public class Login : BaseGame
     }
 
     public void OnOldAppExit() {
+        // Off to the download: the updated app's next start takes the server's version as a first one.
+        SetPrefs("AppVer", "None");
         Application.OpenURL("http://www.cardgame.example");
         Application.Quit();
     }

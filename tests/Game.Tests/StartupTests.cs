@@ -73,7 +73,8 @@ public class StartupTests : IDisposable
     }
 
     // The server's version differs from the one this device last saw: the old-app panel shows and
-    // the login stops; its button opens the download page and quits, telling the server (98).
+    // the login stops; its button opens the download page and quits, telling the server (98), and the
+    // updated app starts again.
     [Fact]
     public void AChangedServerVersionShowsTheOldAppPanelWhoseButtonQuits()
     {
@@ -97,17 +98,13 @@ public class StartupTests : IDisposable
             Assert.Contains("Application.OpenURL: http://www.cardgame.example", output.ToString());
             Assert.Equal("Closed", PlayerPrefs.GetString("CurGameState"));
             Harness.RunUntil(() => log.Text.Contains(" 98 "));
-        }
-    }
 
-    // After the old-app panel ("-1" kept), the updated app's next start takes the server's version and
-    // goes on to the login.
-    [Fact]
-    public void TheUpdatedAppStartsAfterTheOldAppPanel()
-    {
-        Own.StartLogin(() => PlayerPrefs.SetString("AppVer", "-1"));
-        Assert.False(Scenes.login.OldAppObject.activeSelf);
-        Assert.Equal(Harness.Server.Version, PlayerPrefs.GetString("AppVer"));
+            // The updated app's next start takes the server's version and goes on to the login.
+            string kept = PlayerPrefs.GetString("AppVer");
+            Own.StartLogin(() => PlayerPrefs.SetString("AppVer", kept));
+            Harness.RunUntil(() => PlayerPrefs.GetString("AppVer") == Harness.Server.Version, 5);
+            Assert.False(Scenes.login.OldAppObject.activeSelf);
+        }
     }
 
     // The agreement text opens and closes; each tick of the agreement box flips the WeChat button,
