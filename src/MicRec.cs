@@ -58,8 +58,10 @@ public class MicRec : BaseGame
             // A non-looping 100-second buffer at 44100 Hz, so speech past 100 seconds is not kept.
             audioSource.clip = Microphone.Start(inputDevice, false, 100, 44100);
             // Waits until the microphone delivers its first sample so playback does not start on
-            // an empty clip.
-            while (Microphone.GetPosition(inputDevice) <= 0) { }
+            // an empty clip, but no longer than one second, so a silent or failing device does not
+            // freeze the game.
+            DateTime waitEnd = DateTime.Now.AddSeconds(1);
+            while (Microphone.GetPosition(inputDevice) <= 0 && DateTime.Now < waitEnd) { }
             audioSource.Play();
         }
         catch (Exception)

@@ -300,6 +300,35 @@ public class StartupTests : IDisposable
         }
     }
 
+    // Push-to-talk at a table when the microphone is gone and delivers no samples: the press stops
+    // waiting for them instead of freezing the game.
+    [Fact]
+    public void ATalkPressWithAMicrophoneThatIsGoneDoesNotFreezeTheGame()
+    {
+        GamePlayScene.CreateRoom(Harness.NewNick("Mute"), 2, 0);
+        try
+        {
+            GameObject voice = Scenes.Child(GamePlayScene.cards.transform.parent.gameObject, "VoicePanel");
+            voice.SetActive(false);
+            voice.AddComponent<AudioSource>();
+            MicRec mic = voice.AddComponent<MicRec>();
+            mic.m_PauseButton = Scenes.Child(voice, "VoiceButton");
+            mic.volumnObject = Scenes.Hidden(voice, "Volume");
+            voice.SetActive(true);
+            Host.RunFrame();
+
+            typeof(MicRec).GetField("inputDevice", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mic, "Unplugged");
+            Thread press = new Thread(() => mic.m_PauseButton.SendMessage("OnPress", true));
+            press.IsBackground = true;
+            press.Start();
+            Assert.True(press.Join(5000), "the press still waits for the microphone");
+        }
+        finally
+        {
+            GamePlayScene.Leave(new RawClient[0]);
+        }
+    }
+
     // A recorded sample saved by AudioConvert loads back as it was; a file holding another type is
     // refused and loads as an empty sample.
     [Fact]

@@ -15,9 +15,15 @@ namespace UnityEngine
         }
 
         // Starts recording into a silent clip of lengthSec * frequency samples.
-        // deviceName null means the default (the only) device.
+        // deviceName null or empty means the default (the only) device; another name (a device that
+        // is gone) records nothing and gives null, as in Unity.
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
+            if (!string.IsNullOrEmpty(deviceName) && deviceName != devices[0])
+            {
+                recording = null;
+                return null;
+            }
             recording = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false);
             looping = loop;
             clock.Restart();
