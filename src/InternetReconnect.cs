@@ -139,6 +139,8 @@ public class InternetReconnect: BaseGame
 	{
 		string html = string.Empty;
 		HttpWebRequest req = (HttpWebRequest)WebRequest.Create( resource );
+		// The request runs on the main thread, so a silent server may hold it no longer than a connect.
+		req.Timeout = _socket.timeoutMSec;
 		try {  
 			using (HttpWebResponse resp = (HttpWebResponse)req.GetResponse()) {
 				// Statuses 200 to 298 count as success.

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -205,6 +206,63 @@ public class StartupTests : IDisposable
             {
                 server.Start();
             }
+        }
+    }
+
+    // The server's page takes the reachability check but never answers: each try of the reconnect
+    // panel gives up within seconds and the next one follows, so no frame (nor the countdown) stalls.
+    [Fact]
+    public void ASilentServerPageDoesNotFreezeTheReconnectPanel()
+    {
+        GameServer server = Harness.Server;
+        Own.LoginAs(Harness.NewNick("Silent"));
+        server.Stop();
+        TcpListener page = new TcpListener(IPAddress.Parse(Harness.Address), server.HttpPort);
+        List<Socket> asked = new List<Socket>();
+        try
+        {
+            page.Start();
+            Thread accept = new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        Socket s = page.AcceptSocket();
+                        lock (asked) { asked.Add(s); }
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            });
+            accept.IsBackground = true;
+            accept.Start();
+            Harness.RunUntil(() => GameObject.Find("ReconnectPanel(Clone)") != null);
+
+            System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+            double longest = 0;
+            while (clock.Elapsed.TotalSeconds < 8)
+            {
+                double start = clock.Elapsed.TotalSeconds;
+                Host.RunFrame();
+                longest = Math.Max(longest, clock.Elapsed.TotalSeconds - start);
+                Thread.Sleep(2);
+            }
+            lock (asked) { Assert.True(asked.Count >= 2, "the page was asked " + asked.Count + " times"); }
+            Assert.True(longest < 5, "a frame took " + longest + " s");
+        }
+        finally
+        {
+            page.Stop();
+            lock (asked)
+            {
+                foreach (Socket s in asked)
+                {
+                    s.Close();
+                }
+            }
+            server.Start();
         }
     }
 
