@@ -179,8 +179,9 @@ public class SocketClient : MonoBehaviour
 					new AsyncCallback(OnReceiveCallback),
                     _state.workSocket);
 
-				// TimeoutObject is set only after this wait returns, so the connect timeout also
-				// covers the first receive.
+				// TimeoutObject is set before this wait, so ConnectServer returns once connected and a
+				// server that sends nothing within the timeout keeps its working socket.
+				TimeoutObject.Set();
 				result.AsyncWaitHandle.WaitOne();
 
 			}else {

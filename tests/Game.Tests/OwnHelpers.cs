@@ -11,8 +11,9 @@ using poker.Core.Packet;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-// Takes one client on a free port of the test address, greets it at once with the given text (as one
-// UnityPlugin blob) and then reads and writes blobs, so a test sees exactly what the client sent.
+// Takes one client on a free port of the test address, greets it at once (or after greetDelay ms)
+// with the given text (as one UnityPlugin blob) and then reads and writes blobs, so a test sees
+// exactly what the client sent.
 public sealed class FakeGameServer : IDisposable
 {
     public readonly int Port;
@@ -20,7 +21,7 @@ public sealed class FakeGameServer : IDisposable
     readonly ManualResetEventSlim greeted = new ManualResetEventSlim();
     Socket client;
 
-    public FakeGameServer(string greeting)
+    public FakeGameServer(string greeting, int greetDelay = 0)
     {
         listener = new TcpListener(IPAddress.Parse(Harness.Address), 0);
         listener.Start();
@@ -31,6 +32,7 @@ public sealed class FakeGameServer : IDisposable
             {
                 client = listener.AcceptSocket();
                 client.ReceiveTimeout = 15000;
+                Thread.Sleep(greetDelay);
                 client.Send(UnityPlugin.CompressUnity(Encoding.UTF8.GetBytes(greeting)));
             }
             catch (Exception)

@@ -209,6 +209,19 @@ public class StartupTests : IDisposable
         }
     }
 
+    // The game server takes the connection but greets only after four seconds, past the client's
+    // three-second connect wait: the client keeps that connection and reads the greeting on it.
+    [Fact]
+    public void AGreetingLaterThanTheConnectWaitArrivesOnTheSameConnection()
+    {
+        const string greeting = "{\"reqID\":90,\"reqUser\":\"1.0\",\"reqData\":\"Late\"}<!--ENDSOCKET-->";
+        using (FakeGameServer fake = new FakeGameServer(greeting, 4000))
+        {
+            Own.StartLoginOn(fake.Port);
+            Harness.RunUntil(() => Scenes.login.ReceiveMsg == greeting);
+        }
+    }
+
     // The server's page takes the reachability check but never answers: each try of the reconnect
     // panel gives up within seconds and the next one follows, so no frame (nor the countdown) stalls.
     [Fact]
