@@ -85,9 +85,15 @@ public class SocketClient : MonoBehaviour
 					IPHostEntry ipcn = 
 						Dns.GetHostEntry("www.game-server.example");
 					
-					// Only the first resolved address is used, and the port here is always 7531
-					// rather than the port field.
+					// Only the first resolved IPv4 address (the socket's family) is used, and the port
+					// here is always 7531 rather than the port field.
 					IPAddress ip = ipcn.AddressList[0];
+					foreach (IPAddress addr in ipcn.AddressList) {
+						if (addr.AddressFamily == AddressFamily.InterNetwork) {
+							ip = addr;
+							break;
+						}
+					}
 					_clientSocket.BeginConnect(new IPEndPoint (ip, 7531), new AsyncCallback(OnConnectCallback), _clientSocket);
 				} catch(Exception ex)
 				{

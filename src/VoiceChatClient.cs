@@ -29,10 +29,16 @@ public class VoiceChatClient{
 			
 			if (_VoiceSocket.Connected == false) {
 				// "Domain" comes from SocketClient in Livein mode. In that case the host name is
-				// resolved and its first address is used.
+				// resolved and its first IPv4 address (the socket's family) is used.
 				if ( ServerIP.Equals ("Domain")) {
 				IPHostEntry ipcn = Dns.GetHostEntry("www.game-server.example");
 					IPAddress ip = ipcn.AddressList[0];	
+					foreach (IPAddress addr in ipcn.AddressList) {
+						if (addr.AddressFamily == AddressFamily.InterNetwork) {
+							ip = addr;
+							break;
+						}
+					}
 					_VoiceSocket.Connect(new IPEndPoint(ip, port));
 				}
 				else
