@@ -63,6 +63,7 @@ public class VoiceChatClient{
 	/// </summary>
 	public bool SendVoice(int tableID, string fileName)
 	{
+		FileStream fs = null;
 		try{
 			byte[] msg = new byte[4096];
 			int count = 0;
@@ -72,7 +73,7 @@ public class VoiceChatClient{
 				lenStr = System.BitConverter.GetBytes (tableID);
 				_VoiceSocket.Send (lenStr);
 			
-			FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
+			fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
 
 			int length = (int)fs.Length;
 
@@ -90,6 +91,9 @@ public class VoiceChatClient{
 			
 		}
 		catch (System.Exception e) {
+			if (fs != null)
+				fs.Close();
+			_VoiceSocket.Close();
 			
 			string errorContent = string.Format("ConnectServer SocketException Error : {0} ", e.Message.ToString());
 			

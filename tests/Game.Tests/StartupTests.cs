@@ -400,6 +400,42 @@ public class StartupTests : IDisposable
         }
     }
 
+    // The voice server drops the upload part-way (it reads the header, then resets the connection):
+    // the upload reports failure and leaves the recording free for the next one to replace.
+    [Fact]
+    public void AnUploadCutOffByTheServerLeavesTheRecordingFree()
+    {
+        string file = Path.Combine(Application.persistentDataPath, "voice-cut-" + Environment.ProcessId + ".wav");
+        File.WriteAllBytes(file, new byte[16 << 20]);
+        TcpListener voice = new TcpListener(IPAddress.Parse(Harness.Address), 0);
+        voice.Start();
+        Thread cut = new Thread(() =>
+        {
+            Socket s = voice.AcceptSocket();
+            s.Receive(new byte[8]);
+            Thread.Sleep(500);
+            s.LingerState = new LingerOption(true, 0);
+            s.Close();
+        });
+        cut.IsBackground = true;
+        cut.Start();
+        try
+        {
+            VoiceChatClient client = new VoiceChatClient(Harness.Address);
+            client.port = ((IPEndPoint)voice.LocalEndpoint).Port;
+            Assert.True(client.ConnectServer());
+            Assert.False(client.SendVoice(1234, file));
+            using (FileStream replace = new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+            }
+        }
+        finally
+        {
+            voice.Stop();
+            File.Delete(file);
+        }
+    }
+
     // A recorded sample saved by AudioConvert loads back as it was; a file holding another type is
     // refused and loads as an empty sample.
     [Fact]
