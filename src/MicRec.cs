@@ -42,7 +42,8 @@ public class MicRec : BaseGame
         if (state)
         {
             StartMicrophone();
-            volumnObject.SetActive(true);
+            // No clip means the microphone did not start, so no volume is shown.
+            volumnObject.SetActive(audioSource.clip != null);
         }
         else 
         {
@@ -88,6 +89,9 @@ public class MicRec : BaseGame
         // WavUtility writes only up to it.
         audioPos = Microphone.GetPosition(inputDevice);
         Microphone.End(inputDevice);
+        // Nothing was recorded if the microphone did not start, so nothing is saved or sent.
+        if (audioSource.clip == null)
+            yield break;
         string fileFullName = string.Format("{0}/{1}.wav", Application.persistentDataPath, localFileName);
 
         if (File.Exists(fileFullName))

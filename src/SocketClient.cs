@@ -355,10 +355,11 @@ public class SocketClient : MonoBehaviour
 	/// <summary>Releases the socket.</summary>
 	public void ReleaseSocket()
 	{
-		// Only a connected socket is shut down and closed.
-		if(_clientSocket != null && _clientSocket.Connected)
+		// Only a connected socket is shut down; any socket is closed.
+		if(_clientSocket != null)
 		{
-			_clientSocket.Shutdown(SocketShutdown.Both);
+			if(_clientSocket.Connected)
+				_clientSocket.Shutdown(SocketShutdown.Both);
 			_clientSocket.Close();
 		}
 	}
