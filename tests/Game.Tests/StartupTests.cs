@@ -340,14 +340,7 @@ public class StartupTests : IDisposable
         try
         {
             string table = PlayerPrefs.GetString("RoomNumber");
-            GameObject voice = Scenes.Child(GamePlayScene.cards.transform.parent.gameObject, "VoicePanel");
-            voice.SetActive(false);
-            voice.AddComponent<AudioSource>();
-            MicRec mic = voice.AddComponent<MicRec>();
-            mic.m_PauseButton = Scenes.Child(voice, "VoiceButton");
-            mic.volumnObject = Scenes.Hidden(voice, "Volume");
-            voice.SetActive(true);
-            Host.RunFrame();
+            MicRec mic = AddVoicePanel();
 
             mic.m_PauseButton.SendMessage("OnPress", true);
             Assert.True(mic.volumnObject.activeSelf);
@@ -379,14 +372,7 @@ public class StartupTests : IDisposable
         GamePlayScene.CreateRoom(Harness.NewNick("Mute"), 2, 0);
         try
         {
-            GameObject voice = Scenes.Child(GamePlayScene.cards.transform.parent.gameObject, "VoicePanel");
-            voice.SetActive(false);
-            voice.AddComponent<AudioSource>();
-            MicRec mic = voice.AddComponent<MicRec>();
-            mic.m_PauseButton = Scenes.Child(voice, "VoiceButton");
-            mic.volumnObject = Scenes.Hidden(voice, "Volume");
-            voice.SetActive(true);
-            Host.RunFrame();
+            MicRec mic = AddVoicePanel();
 
             typeof(MicRec).GetField("inputDevice", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mic, "Unplugged");
             Thread press = new Thread(() => mic.m_PauseButton.SendMessage("OnPress", true));
@@ -398,6 +384,20 @@ public class StartupTests : IDisposable
         {
             GamePlayScene.Leave(new RawClient[0]);
         }
+    }
+
+    // The table's push-to-talk panel as the scene holds it: MicRec with its button and volume.
+    static MicRec AddVoicePanel()
+    {
+        GameObject voice = Scenes.Child(GamePlayScene.cards.transform.parent.gameObject, "VoicePanel");
+        voice.SetActive(false);
+        voice.AddComponent<AudioSource>();
+        MicRec mic = voice.AddComponent<MicRec>();
+        mic.m_PauseButton = Scenes.Child(voice, "VoiceButton");
+        mic.volumnObject = Scenes.Hidden(voice, "Volume");
+        voice.SetActive(true);
+        Host.RunFrame();
+        return mic;
     }
 
     // The voice server drops the upload part-way (it reads the header, then resets the connection):
