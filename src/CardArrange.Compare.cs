@@ -332,10 +332,10 @@ public partial class CardArrange : BaseGame
                 // icon is sized to the loaded sprite's own width so that wide names are not
                 // squashed.
                 scoreModeSpritePath = "Res/New/GamePlay/" + Common.ScoreModesNameArray[(int)AllPlayerScoreMode[sortedIdx][0]];
-                myFruit = Resources.Load<Sprite>(scoreModeSpritePath);
-                nWidth = myFruit.textureRect.width;
+                scoreModeSprite = Resources.Load<Sprite>(scoreModeSpritePath);
+                nWidth = scoreModeSprite.textureRect.width;
                 sprScoreMode.spriteName = Common.ScoreModesNameArray[(int)AllPlayerScoreMode[sortedIdx][0]];
-                sprScoreMode.width = (int)myFruit.textureRect.width;
+                sprScoreMode.width = (int)scoreModeSprite.textureRect.width;
 
                 if (GetPrefs("effectmusic") == "on")
                 {
@@ -451,11 +451,11 @@ public partial class CardArrange : BaseGame
             try
             {
                 scoreModeSpritePath = "Res/New/GamePlay/" + Common.ScoreModesNameArray[(int)AllPlayerScoreMode[sortedIdx][1]];
-                myFruit = Resources.Load<Sprite>(scoreModeSpritePath);
-                nWidth = myFruit.textureRect.width;
+                scoreModeSprite = Resources.Load<Sprite>(scoreModeSpritePath);
+                nWidth = scoreModeSprite.textureRect.width;
 
                 sprScoreMode.spriteName = Common.ScoreModesNameArray[(int)AllPlayerScoreMode[sortedIdx][1]];
-                sprScoreMode.width = (int)myFruit.textureRect.width;
+                sprScoreMode.width = (int)scoreModeSprite.textureRect.width;
                 //播放音效
 
                 if (GetPrefs("effectmusic") == "on")
@@ -571,11 +571,11 @@ public partial class CardArrange : BaseGame
      
                 }
                 scoreModeSpritePath = "Res/New/GamePlay/" + Common.ScoreModesNameArray[(int)AllPlayerScoreMode[sortedIdx][2]];
-                myFruit = Resources.Load<Sprite>(scoreModeSpritePath);
-                nWidth = myFruit.textureRect.width;
+                scoreModeSprite = Resources.Load<Sprite>(scoreModeSpritePath);
+                nWidth = scoreModeSprite.textureRect.width;
 
                 sprScoreMode.spriteName = Common.ScoreModesNameArray[(int)AllPlayerScoreMode[sortedIdx][2]];
-                sprScoreMode.width = (int)myFruit.textureRect.width;
+                sprScoreMode.width = (int)scoreModeSprite.textureRect.width;
 
                 sprScoreMode.gameObject.SetActive(true);
             }

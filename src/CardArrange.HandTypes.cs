@@ -955,10 +955,10 @@ public partial class CardArrange : BaseGame {
 			curFiveCardIndex = 0;
 
 		PushDownAllCard ();
-		if (ttt == 2) {
-			ttt = ttt;
+		if (nFiveCardTouchCount == 2) {
+			nFiveCardTouchCount = nFiveCardTouchCount;
 		}
-		ttt ++;
+		nFiveCardTouchCount ++;
 
 		PushUpCard ( CardList[FiveCard_Idx[curFiveCardIndex][0]] );
 		PushUpCard ( CardList[FiveCard_Idx[curFiveCardIndex][1]] );

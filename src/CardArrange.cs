@@ -352,7 +352,7 @@ public partial class CardArrange : BaseGame
 
     GamePlayBackground gpBackground;
     
-    int ttt;
+    int nFiveCardTouchCount;
     /// <summary>
     /// Runs once when the scene starts: reads the stored game mode and player count, then places
     /// each seat's round score panel, total score panel and card comparison panel for the table
@@ -487,6 +487,6 @@ public partial class CardArrange : BaseGame
     private string soundPath;
 
     float nWidth;
-    Sprite myFruit;
+    Sprite scoreModeSprite;
     private string scoreModeSpritePath = string.Empty;
 }
