@@ -110,10 +110,9 @@ public partial class CardArrange : BaseGame
                 // slots, so PushRightLeftCard can restore them by counter n. oldPosition is never
                 // cleared here, so repeated inserts keep adding to it.
                 oldPosition.Add(CardList[n1].transform.localPosition.x);
-                GameObject temp_1ObjTemp = CardList[n1];
                 // Visible cards are packed half a card apart, starting at 459 minus 1.5 card
                 // widths.
-                temp_1ObjTemp.transform.DOLocalMoveX(459 - widthCard / 2 * 3 + n * (widthCard / 2) , 0.4f);
+                CardList[n1].transform.DOLocalMoveX(459 - widthCard / 2 * 3 + n * (widthCard / 2) , 0.4f);
                 n += 1;
             }
         }
@@ -140,10 +139,9 @@ public partial class CardArrange : BaseGame
             }
             else
             {
-                GameObject CardTemp = CardList[n1];
                 // This relies on oldPosition's first entries matching the current non-empty slots
                 // in the same order as when they were saved.
-                CardTemp.transform.DOLocalMoveX(oldPosition[n], 0.4f);
+                CardList[n1].transform.DOLocalMoveX(oldPosition[n], 0.4f);
                 n += 1;
             }
         }
@@ -306,9 +304,9 @@ public partial class CardArrange : BaseGame
             int sortedIdx = OneRowRoundScores.IndexOf(sortedRoundScores[IdxRow]);
             OneRowRoundScores[sortedIdx] = int.MinValue;
 
-            CompareCardPanelList[sortedIdx].transform.Find("1_1").gameObject.GetComponent<UI2DSprite>().sprite2D = (Sprite)myCards[Rows1[sortedIdx][0]];
-            CompareCardPanelList[sortedIdx].transform.Find("1_2").gameObject.GetComponent<UI2DSprite>().sprite2D = (Sprite)myCards[Rows1[sortedIdx][1]];
-            CompareCardPanelList[sortedIdx].transform.Find("1_3").gameObject.GetComponent<UI2DSprite>().sprite2D = (Sprite)myCards[Rows1[sortedIdx][2]];
+            CompareCardPanelList[sortedIdx].transform.Find("1_1").gameObject.GetComponent<UI2DSprite>().sprite2D = myCards[Rows1[sortedIdx][0]];
+            CompareCardPanelList[sortedIdx].transform.Find("1_2").gameObject.GetComponent<UI2DSprite>().sprite2D = myCards[Rows1[sortedIdx][1]];
+            CompareCardPanelList[sortedIdx].transform.Find("1_3").gameObject.GetComponent<UI2DSprite>().sprite2D = myCards[Rows1[sortedIdx][2]];
 
             // Raising the revealed row's depth by 50 draws it over the other rows.
             // DisplaySecondRow lowers these same sprites by 50, so each raise needs a matching
@@ -422,11 +420,11 @@ public partial class CardArrange : BaseGame
             }
             int sortedIdx = OneRowRoundScores.IndexOf(sortedRoundScores[IdxRow]);
             OneRowRoundScores[sortedIdx] = int.MinValue;
-            CompareCardPanelList[sortedIdx].transform.Find("2_1").gameObject.GetComponent<UI2DSprite>().sprite2D = (Sprite)myCards[Rows2[sortedIdx][0]];
-            CompareCardPanelList[sortedIdx].transform.Find("2_2").gameObject.GetComponent<UI2DSprite>().sprite2D = (Sprite)myCards[Rows2[sortedIdx][1]];
-            CompareCardPanelList[sortedIdx].transform.Find("2_3").gameObject.GetComponent<UI2DSprite>().sprite2D = (Sprite)myCards[Rows2[sortedIdx][2]];
-            CompareCardPanelList[sortedIdx].transform.Find("2_4").gameObject.GetComponent<UI2DSprite>().sprite2D = (Sprite)myCards[Rows2[sortedIdx][3]];
-            CompareCardPanelList[sortedIdx].transform.Find("2_5").gameObject.GetComponent<UI2DSprite>().sprite2D = (Sprite)myCards[Rows2[sortedIdx][4]];
+            CompareCardPanelList[sortedIdx].transform.Find("2_1").gameObject.GetComponent<UI2DSprite>().sprite2D = myCards[Rows2[sortedIdx][0]];
+            CompareCardPanelList[sortedIdx].transform.Find("2_2").gameObject.GetComponent<UI2DSprite>().sprite2D = myCards[Rows2[sortedIdx][1]];
+            CompareCardPanelList[sortedIdx].transform.Find("2_3").gameObject.GetComponent<UI2DSprite>().sprite2D = myCards[Rows2[sortedIdx][2]];
+            CompareCardPanelList[sortedIdx].transform.Find("2_4").gameObject.GetComponent<UI2DSprite>().sprite2D = myCards[Rows2[sortedIdx][3]];
+            CompareCardPanelList[sortedIdx].transform.Find("2_5").gameObject.GetComponent<UI2DSprite>().sprite2D = myCards[Rows2[sortedIdx][4]];
 
             // This undoes the +50 from DisplayFirstRow so the second row can be drawn on top. The
             // third row does the same for rows 2 and 3, but row 3's cards are never raised.
@@ -537,11 +535,11 @@ public partial class CardArrange : BaseGame
             }
             int sortedIdx = OneRowRoundScores.IndexOf(sortedRoundScores[IdxRow]);
             OneRowRoundScores[sortedIdx] = int.MinValue;
-            CompareCardPanelList[sortedIdx].transform.Find("3_1").gameObject.GetComponent<UI2DSprite>().sprite2D = (Sprite)myCards[Rows3[sortedIdx][0]];
-            CompareCardPanelList[sortedIdx].transform.Find("3_2").gameObject.GetComponent<UI2DSprite>().sprite2D = (Sprite)myCards[Rows3[sortedIdx][1]];
-            CompareCardPanelList[sortedIdx].transform.Find("3_3").gameObject.GetComponent<UI2DSprite>().sprite2D = (Sprite)myCards[Rows3[sortedIdx][2]];
-            CompareCardPanelList[sortedIdx].transform.Find("3_4").gameObject.GetComponent<UI2DSprite>().sprite2D = (Sprite)myCards[Rows3[sortedIdx][3]];
-            CompareCardPanelList[sortedIdx].transform.Find("3_5").gameObject.GetComponent<UI2DSprite>().sprite2D = (Sprite)myCards[Rows3[sortedIdx][4]];
+            CompareCardPanelList[sortedIdx].transform.Find("3_1").gameObject.GetComponent<UI2DSprite>().sprite2D = myCards[Rows3[sortedIdx][0]];
+            CompareCardPanelList[sortedIdx].transform.Find("3_2").gameObject.GetComponent<UI2DSprite>().sprite2D = myCards[Rows3[sortedIdx][1]];
+            CompareCardPanelList[sortedIdx].transform.Find("3_3").gameObject.GetComponent<UI2DSprite>().sprite2D = myCards[Rows3[sortedIdx][2]];
+            CompareCardPanelList[sortedIdx].transform.Find("3_4").gameObject.GetComponent<UI2DSprite>().sprite2D = myCards[Rows3[sortedIdx][3]];
+            CompareCardPanelList[sortedIdx].transform.Find("3_5").gameObject.GetComponent<UI2DSprite>().sprite2D = myCards[Rows3[sortedIdx][4]];
 
             CompareCardPanelList[sortedIdx].transform.Find("2_1").gameObject.GetComponent<UI2DSprite>().depth -= 50;
             CompareCardPanelList[sortedIdx].transform.Find("2_2").gameObject.GetComponent<UI2DSprite>().depth -= 50;

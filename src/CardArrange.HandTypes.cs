@@ -26,8 +26,8 @@ public partial class CardArrange : BaseGame {
 				if (tmpArray[j] == -1)
 					continue;
 			
-				int a = (int)(tmpArray[i] % 13);
-				int b = (int)(tmpArray[j] % 13);
+				int a = tmpArray[i] % 13;
+				int b = tmpArray[j] % 13;
 
 				if (a == b) {
 				
@@ -36,7 +36,7 @@ public partial class CardArrange : BaseGame {
 						if (tmpArray[k] == -1)
 							continue;
 					
-						int c = (int)(tmpArray[k] % 13);
+						int c = tmpArray[k] % 13;
 					
 						if (a == c) {
 						
@@ -99,89 +99,89 @@ public partial class CardArrange : BaseGame {
 	/// input. Part 1 has no case below, so for it nothing is stored and false is returned.
 	/// </summary>
 	private bool Check_StraightCard (int checkingPart, List<int> tmpArray) {
-		List<int> temp_2 = tmpArray;
+		List<int> cardsToSearch = tmpArray;
 		if (tmpArray.Count == 5) {
 			SortCard_ForStraigt (tmpArray);
-			temp_2 = sortedCardIndexList_ForStraight;
+			cardsToSearch = sortedCardIndexList_ForStraight;
 		}
 		else
-			temp_2 = tmpArray;
+			cardsToSearch = tmpArray;
 		
 		StraightCard.Clear();
 		StraightCard_Idx.Clear();
 
-		List<int> copyTempSortedPosition = new List<int>(0);
-		for (int i = 0; i< temp_2.Count; i++) {
-			copyTempSortedPosition.Add((int)(temp_2[i] % 13));
+		List<int> cardRanks = new List<int>(0);
+		for (int i = 0; i< cardsToSearch.Count; i++) {
+			cardRanks.Add(cardsToSearch[i] % 13);
 		}
 
 		// This becomes true as soon as any kept card is followed by a higher rank, and it stays
 		// true. The search below then walks ranks upward; otherwise it walks them downward. A -1
 		// slot in the j position compares as lower than any rank.
-		bool isFirstCardBig = false;
-		for (int i = 0; i < copyTempSortedPosition.Count; i++) {
+		bool isAscending = false;
+		for (int i = 0; i < cardRanks.Count; i++) {
 			
 			
-			if (copyTempSortedPosition[i] != -1) {
-				for (int j = i + 1; j < copyTempSortedPosition.Count; j++) {
-					if (isFirstCardBig)
+			if (cardRanks[i] != -1) {
+				for (int j = i + 1; j < cardRanks.Count; j++) {
+					if (isAscending)
 						continue;
-					if (copyTempSortedPosition[i] < copyTempSortedPosition[j]) {
-						isFirstCardBig = true;
+					if (cardRanks[i] < cardRanks[j]) {
+						isAscending = true;
 					}
 					else 
-						isFirstCardBig = false;
+						isAscending = false;
 				}
 			}
 			
 		}
 		
-		if (isFirstCardBig) {
+		if (isAscending) {
 
-			for (int i = 0; i < copyTempSortedPosition.Count; i++) {
+			for (int i = 0; i < cardRanks.Count; i++) {
 				
-				if (copyTempSortedPosition[i] == -1)
+				if (cardRanks[i] == -1)
 					continue;
 				
-				for (int j = i + 1; j < copyTempSortedPosition.Count; j++) {
+				for (int j = i + 1; j < cardRanks.Count; j++) {
 					
-					if (copyTempSortedPosition[j] == -1)
+					if (cardRanks[j] == -1)
 						continue;
 					
-					if (copyTempSortedPosition[i] == copyTempSortedPosition[j] - 1) {
+					if (cardRanks[i] == cardRanks[j] - 1) {
 						
-						for (int k = j + 1; k < temp_2.Count; ++k) {
+						for (int k = j + 1; k < cardsToSearch.Count; ++k) {
 
-							if (copyTempSortedPosition[k] == -1)
+							if (cardRanks[k] == -1)
 								continue;
 
-							if (copyTempSortedPosition[j] == copyTempSortedPosition[k] - 1) {
+							if (cardRanks[j] == cardRanks[k] - 1) {
 
-								for (int l = k + 1; l < temp_2.Count; ++l) {
+								for (int l = k + 1; l < cardsToSearch.Count; ++l) {
 
-									if (copyTempSortedPosition[l] == -1)
+									if (cardRanks[l] == -1)
 										continue;
 								
-									if (copyTempSortedPosition[k] == copyTempSortedPosition[l] - 1) {
+									if (cardRanks[k] == cardRanks[l] - 1) {
 
-										for (int m = l + 1; m < temp_2.Count; ++m) {
+										for (int m = l + 1; m < cardsToSearch.Count; ++m) {
 
-											if (copyTempSortedPosition[m] == -1)
+											if (cardRanks[m] == -1)
 												continue;
 										
 											// Besides a +1 step, rank 3 followed by rank 12 also
 											// closes the run. For example, ranks 0,1,2,3,12 count
 											// as a straight with the rank-12 card at the low end.
-											if (copyTempSortedPosition[l] == copyTempSortedPosition[m] - 1 || (copyTempSortedPosition[l] == 3 && copyTempSortedPosition[m] == 12)) {
+											if (cardRanks[l] == cardRanks[m] - 1 || (cardRanks[l] == 3 && cardRanks[m] == 12)) {
 											
 												List<int> temp = new List<int>();
 												List<int> temp_idx = new List<int>();
 
-												temp.Add (temp_2[i]);
-												temp.Add (temp_2[j]);
-												temp.Add (temp_2[k]);
-												temp.Add (temp_2[l]);
-												temp.Add (temp_2[m]);
+												temp.Add (cardsToSearch[i]);
+												temp.Add (cardsToSearch[j]);
+												temp.Add (cardsToSearch[k]);
+												temp.Add (cardsToSearch[l]);
+												temp.Add (cardsToSearch[m]);
 
 												temp_idx.Add (i);
 												temp_idx.Add (j);
@@ -218,51 +218,51 @@ public partial class CardArrange : BaseGame {
 			}
 		}
 		else {
-			for (int i = 0; i < copyTempSortedPosition.Count; i++) {
+			for (int i = 0; i < cardRanks.Count; i++) {
 				
-				if (copyTempSortedPosition[i] == -1)
+				if (cardRanks[i] == -1)
 					continue;
 				
-				for (int j = i + 1; j < copyTempSortedPosition.Count; j++) {
+				for (int j = i + 1; j < cardRanks.Count; j++) {
 					
-					if (copyTempSortedPosition[j] == -1)
+					if (cardRanks[j] == -1)
 						continue;
 					
-					if (copyTempSortedPosition[i] == copyTempSortedPosition[j] + 1) {
+					if (cardRanks[i] == cardRanks[j] + 1) {
 						
-						for (int k = j + 1; k < temp_2.Count; ++k) {
+						for (int k = j + 1; k < cardsToSearch.Count; ++k) {
 							
-							if (copyTempSortedPosition[k] == -1)
+							if (cardRanks[k] == -1)
 								continue;
 							
-							if (copyTempSortedPosition[j] == copyTempSortedPosition[k] + 1) {
+							if (cardRanks[j] == cardRanks[k] + 1) {
 								
-								for (int l = k + 1; l < temp_2.Count; ++l) {
+								for (int l = k + 1; l < cardsToSearch.Count; ++l) {
 									
-									if (copyTempSortedPosition[l] == -1)
+									if (cardRanks[l] == -1)
 										continue;
 									
-									if (copyTempSortedPosition[k] == copyTempSortedPosition[l] + 1) {
+									if (cardRanks[k] == cardRanks[l] + 1) {
 										
-										for (int m = l + 1; m < temp_2.Count; ++m) {
+										for (int m = l + 1; m < cardsToSearch.Count; ++m) {
 											
-											if (copyTempSortedPosition[m] == -1)
+											if (cardRanks[m] == -1)
 												continue;
 											
 											// The same rule as the upward search, read downward:
 											// rank 0 followed by rank 12 also completes the run.
 											// For example, ranks 3,2,1,0 followed by a card
 											// further on with rank 12.
-											if (copyTempSortedPosition[l] == copyTempSortedPosition[m] + 1 || (copyTempSortedPosition[l] == 0 && copyTempSortedPosition[m] == 12)) {
+											if (cardRanks[l] == cardRanks[m] + 1 || (cardRanks[l] == 0 && cardRanks[m] == 12)) {
 												
 												List<int> temp = new List<int>();
 												List<int> temp_idx = new List<int>();
 												
-												temp.Add (temp_2[i]);
-												temp.Add (temp_2[j]);
-												temp.Add (temp_2[k]);
-												temp.Add (temp_2[l]);
-												temp.Add (temp_2[m]);
+												temp.Add (cardsToSearch[i]);
+												temp.Add (cardsToSearch[j]);
+												temp.Add (cardsToSearch[k]);
+												temp.Add (cardsToSearch[l]);
+												temp.Add (cardsToSearch[m]);
 
 												temp_idx.Add (i);
 												temp_idx.Add (j);
@@ -421,8 +421,8 @@ public partial class CardArrange : BaseGame {
 
 			for (int j = 0; j < tmpThreeCard.Count; ++j) {
 
-				int a = (int)(tmpTwoCard[i][0] % 13);
-				int b = (int)(tmpThreeCard[j][0] % 13);
+				int a = tmpTwoCard[i][0] % 13;
+				int b = tmpThreeCard[j][0] % 13;
 
 				if (a != b) {
 
@@ -505,8 +505,8 @@ public partial class CardArrange : BaseGame {
 				if (tmpArray[j] == -1)
 					continue;
 
-				int a = (int)(tmpArray[i] % 13);
-				int b = (int)(tmpArray[j] % 13);
+				int a = tmpArray[i] % 13;
+				int b = tmpArray[j] % 13;
 
 				if (a == b) {
 
@@ -515,7 +515,7 @@ public partial class CardArrange : BaseGame {
 						if (tmpArray[k] == -1)
 							continue;
 
-						int c = (int)(tmpArray[k] % 13);
+						int c = tmpArray[k] % 13;
 
 						if (a == c) {
 
@@ -524,7 +524,7 @@ public partial class CardArrange : BaseGame {
 								if (tmpArray[l] == -1)
 									continue;
 
-								int d = (int)(tmpArray[l] % 13);
+								int d = tmpArray[l] % 13;
 
 								if (a == d) {
 
@@ -667,62 +667,62 @@ public partial class CardArrange : BaseGame {
 		FiveCard.Clear();
 		FiveCard_Idx.Clear();
 
-		for (int a = 0; a < tmpArray.Count; ++a) {
+		for (int i = 0; i < tmpArray.Count; ++i) {
 
-			if (tmpArray[a] == -1)
+			if (tmpArray[i] == -1)
 				continue;
 
-			for (int b = a + 1; b < tmpArray.Count; ++b) {
+			for (int j = i + 1; j < tmpArray.Count; ++j) {
 
-				if (tmpArray[b] == -1)
+				if (tmpArray[j] == -1)
 					continue;
 
-				int c = (int)(tmpArray[a] % 13);
-				int d = (int)(tmpArray[b] % 13);
+				int a = tmpArray[i] % 13;
+				int b = tmpArray[j] % 13;
 
-				if (c == d) {
+				if (a == b) {
 
-					for (int e = b + 1; e < tmpArray.Count; ++e) {
+					for (int k = j + 1; k < tmpArray.Count; ++k) {
 
-						if (tmpArray[e] == -1)
+						if (tmpArray[k] == -1)
 							continue;
 
-						int f = (int)(tmpArray[e] % 13);
+						int c = tmpArray[k] % 13;
 
-						if (c == f) {
+						if (a == c) {
 
-							for (int g = e + 1; g < tmpArray.Count; ++g) {
+							for (int l = k + 1; l < tmpArray.Count; ++l) {
 
-								if (tmpArray[g] == -1)
+								if (tmpArray[l] == -1)
 									continue;
 
-								int h = (int)(tmpArray[g] % 13);
+								int d = tmpArray[l] % 13;
 
-								if (c == h) {
+								if (a == d) {
 
-									for (int i = g + 1; i < tmpArray.Count; ++i) {
+									for (int m = l + 1; m < tmpArray.Count; ++m) {
 
-										if (tmpArray[i] == -1)
+										if (tmpArray[m] == -1)
 											continue;
 
-										int j = (int)(tmpArray[i] % 13);
+										int e = tmpArray[m] % 13;
 
-										if (c == j) {
+										if (a == e) {
 
 											List<int> temp = new List<int>();
 											List<int> temp_idx = new List<int>();
 
-											temp.Add (tmpArray[a]);
-											temp.Add (tmpArray[b]);
-											temp.Add (tmpArray[e]);
-											temp.Add (tmpArray[g]);
 											temp.Add (tmpArray[i]);
+											temp.Add (tmpArray[j]);
+											temp.Add (tmpArray[k]);
+											temp.Add (tmpArray[l]);
+											temp.Add (tmpArray[m]);
 
-											temp_idx.Add (a);
-											temp_idx.Add (b);
-											temp_idx.Add (e);
-											temp_idx.Add (g);
 											temp_idx.Add (i);
+											temp_idx.Add (j);
+											temp_idx.Add (k);
+											temp_idx.Add (l);
+											temp_idx.Add (m);
 
 											switch (checkingPart) {
 
@@ -994,10 +994,10 @@ public partial class CardArrange : BaseGame {
 
 		for(int i = 1;i<maxCardCount+1;i++)
 		{
-			GameObject Card1 = Resources.Load("Prefabs/Card1") as GameObject;
-			oneCard = UnityEngine.Object.Instantiate<GameObject>(Card1);
-			Sprite[] myFruit = Resources.LoadAll<Sprite>("Res/New/GamePlay/SmallCard");
-			oneCard.GetComponent<UI2DSprite>().sprite2D = myFruit[54];
+			GameObject cardPrefab = Resources.Load("Prefabs/Card1") as GameObject;
+			oneCard = UnityEngine.Object.Instantiate<GameObject>(cardPrefab);
+			Sprite[] cardSprites = Resources.LoadAll<Sprite>("Res/New/GamePlay/SmallCard");
+			oneCard.GetComponent<UI2DSprite>().sprite2D = cardSprites[54];
 			widthCard = oneCard.GetComponent<UI2DSprite>().width;
 			oneCard.transform.parent = this.transform;
 			oneCard.name = "Card" + i.ToString();

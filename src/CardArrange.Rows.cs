@@ -168,9 +168,7 @@ public partial class CardArrange : BaseGame
     {
         string tmpObjName = tmpObj.name;
         string tmpStr = tmpObjName.Substring(4);
-        int tmp_num = int.Parse(tmpStr);
-
-        return tmp_num;
+        return int.Parse(tmpStr);
     }
 
     /// <summary>
@@ -393,8 +391,7 @@ public partial class CardArrange : BaseGame
             if (index == -1)
                 continue;
 
-            GameObject obj = CardList[index];
-            PushUpCard(obj);
+            PushUpCard(CardList[index]);
         }
     }
 
@@ -407,22 +404,22 @@ public partial class CardArrange : BaseGame
     {
         PushUpCardsToPan(1, btnCancel1, selectedCards_1, 3);
 
-        int CardGameModeStr = int.Parse(GetPrefs("CardGameMode"));
-        if (CardGameModeStr == 5)
+        int cardGameMode = int.Parse(GetPrefs("CardGameMode"));
+        if (cardGameMode == 5)
             return;
 
         if (selectedCards_1.Count == 3)
         {
-            int NearIndex = CardIndexListTemp.Where(x => x != -1).Count();
-            if (CardGameModeStr == 5)
-                NearIndex = NearIndex - 3;
+            int restCardCount = CardIndexListTemp.Where(x => x != -1).Count();
+            if (cardGameMode == 5)
+                restCardCount = restCardCount - 3;
 
-            if (NearIndex == 5 - selectedCards_2.Count)
+            if (restCardCount == 5 - selectedCards_2.Count)
             {
                 CardsPushup();
                 PushUpCardsToPan(2, btnCancel2, selectedCards_2, 5);
             }
-            if (NearIndex == 5 - selectedCards_3.Count)
+            if (restCardCount == 5 - selectedCards_3.Count)
             {
                 CardsPushup();
                 PushUpCardsToPan(3, btnCancel3, selectedCards_3, 5);
@@ -434,22 +431,22 @@ public partial class CardArrange : BaseGame
     {
         PushUpCardsToPan(2, btnCancel2, selectedCards_2, 5);
 
-        int CardGameModeStr = int.Parse(GetPrefs("CardGameMode"));
-        if (CardGameModeStr == 5)
+        int cardGameMode = int.Parse(GetPrefs("CardGameMode"));
+        if (cardGameMode == 5)
             return;
 
         if (selectedCards_2.Count == 5)
         {
-            int NearIndex = CardIndexListTemp.Where(x => x != -1).Count();
-            if (CardGameModeStr == 5)
-                NearIndex = NearIndex - 3;
+            int restCardCount = CardIndexListTemp.Where(x => x != -1).Count();
+            if (cardGameMode == 5)
+                restCardCount = restCardCount - 3;
 
-            if (NearIndex == 3 - selectedCards_1.Count)
+            if (restCardCount == 3 - selectedCards_1.Count)
             {
                 CardsPushup();
                 PushUpCardsToPan(1, btnCancel1, selectedCards_1, 3);
             }
-            if (NearIndex == 5 - selectedCards_3.Count)
+            if (restCardCount == 5 - selectedCards_3.Count)
             {
                 CardsPushup();
                 PushUpCardsToPan(3, btnCancel3, selectedCards_3, 5);
@@ -461,24 +458,24 @@ public partial class CardArrange : BaseGame
     {
         PushUpCardsToPan(3, btnCancel3, selectedCards_3, 5);
 
-        int CardGameModeStr = int.Parse(GetPrefs("CardGameMode"));
-        if (CardGameModeStr == 5)
+        int cardGameMode = int.Parse(GetPrefs("CardGameMode"));
+        if (cardGameMode == 5)
             return;
 
         if (selectedCards_3.Count == 5)
         {
-            int NearIndex = CardIndexListTemp.Where(x => x != -1).Count();
-            if (CardGameModeStr == 5)
-                NearIndex = NearIndex - 3;
+            int restCardCount = CardIndexListTemp.Where(x => x != -1).Count();
+            if (cardGameMode == 5)
+                restCardCount = restCardCount - 3;
 
-            if (NearIndex == 3 - selectedCards_1.Count)
+            if (restCardCount == 3 - selectedCards_1.Count)
             {
                 CardsPushup();
                 PushUpCardsToPan(1, btnCancel1, selectedCards_1, 3);
                 GetRestCards();
                 GetCardGroups();
             }
-            if (NearIndex == 5 - selectedCards_2.Count)
+            if (restCardCount == 5 - selectedCards_2.Count)
             {
                 CardsPushup();
                 PushUpCardsToPan(2, btnCancel2, selectedCards_2, 5);
@@ -505,46 +502,46 @@ public partial class CardArrange : BaseGame
             return;
 
         List<int> tmpValues = new List<int>();
-        List<int> tmpValues2 = new List<int>();
+        List<int> tmpCardIndexes = new List<int>();
         for (int i = 0; i < selectedAllCards.Count; i++)
         {
-            tmpValues2.Add(selectedAllCards[i]);
+            tmpCardIndexes.Add(selectedAllCards[i]);
             tmpValues.Add(cardIndexList[selectedAllCards[i] - 1]);
         }
 
         SortCard(tmpValues);
         selectedAllCards = sortedCardIndexList;
 
-        tmpValues2.Sort();
+        tmpCardIndexes.Sort();
 
 
-        List<int> tmpDown = new List<int>();
+        List<int> tmpKeptCards = new List<int>();
         // Example: five cards raised with two slots free, so the two highest by rank go to the row
         // and the three lowest-positioned cards drop to y = -170.
         if (selectedAllCards.Count > maxLength)
         {
             for (int i = selectedAllCards.Count - 1; i >= selectedAllCards.Count - maxLength; i--)
             {
-                tmpDown.Add(selectedAllCards[i]);
+                tmpKeptCards.Add(selectedAllCards[i]);
             }
 
             for (int i = 0; i < selectedAllCards.Count - maxLength; i++)
             {
                 // Moves the disabled cards down.
-                CardList[tmpValues2[i] - 1].transform.DOLocalMoveY(-170f, 0.4f);
+                CardList[tmpCardIndexes[i] - 1].transform.DOLocalMoveY(-170f, 0.4f);
             }
 
             selectedAllCards.Clear();
-            selectedAllCards = tmpDown;
+            selectedAllCards = tmpKeptCards;
         }
 
         btnCancel.gameObject.SetActive(true);
         for (int i = 0; i < selectedAllCards.Count; i++)
         {
-            // The card objects are taken from the highest positions in tmpValues2, while the
+            // The card objects are taken from the highest positions in tmpCardIndexes, while the
             // values come from the rank-sorted list, so object and value are paired by order, not
             // by identity.
-            int tmpIndex = tmpValues2[tmpValues2.Count - selectedAllCards.Count + i] - 1;
+            int tmpIndex = tmpCardIndexes[tmpCardIndexes.Count - selectedAllCards.Count + i] - 1;
             CardList[tmpIndex].transform.DOLocalMoveX(panXPositions[panIndex - 1] + panCardOffSet[panIndex - 1] * (currentLength + i), 0.4f);
             CardList[tmpIndex].transform.DOLocalMoveY(panYPositions[panIndex - 1], 0.4f);
 
@@ -766,12 +763,12 @@ public partial class CardArrange : BaseGame
                 Center_not_greater_flag = GetCompareResultFlag(CompareResult);
             }
 
-            int CardGameModeStr = int.Parse(GetPrefs("CardGameMode"));
+            int nCardGameMode = int.Parse(GetPrefs("CardGameMode"));
             int ManCount = int.Parse(GetPrefs("ManCount"));
 
             // In mode 5, or with five or more players, a center row that is a Flash (index 4) and
             // ties with the right row is compared again, this time by pair and two-pair strength.
-            if (CardGameModeStr == 5 || ManCount >= 5)
+            if (nCardGameMode == 5 || ManCount >= 5)
             {
                 if (id2 == 4)
                 {
@@ -952,17 +949,17 @@ public partial class CardArrange : BaseGame
 
         do
         {
-            int minCardNumber = tmpIntArray2[0];
+            int maxCardNumber = tmpIntArray2[0];
             for (int i = 0; i < tmpIntArray2.Count; i++)
             {
-                if (minCardNumber % 13 < tmpIntArray2[i] % 13)
+                if (maxCardNumber % 13 < tmpIntArray2[i] % 13)
                 {
-                    minCardNumber = tmpIntArray2[i];
+                    maxCardNumber = tmpIntArray2[i];
                 }
             }
 
-            tmpIntArray1.Add(minCardNumber);
-            tmpIntArray2.Remove(minCardNumber);
+            tmpIntArray1.Add(maxCardNumber);
+            tmpIntArray2.Remove(maxCardNumber);
         } while (tmpIntArray2.Count != 0);
 
         return tmpIntArray1;
