@@ -188,14 +188,14 @@ public partial class CardArrange : BaseGame {
         if(GetPrefs("CurAgreePlayerCount") == "None") {
             SetPrefs("CurAgreePlayerCount", "0");
         }
-        lblCurRoundNumber = transform.parent.gameObject.transform.Find("CurRound").gameObject.GetComponent<UILabel>();
+        lblCurRoundNumber = transform.parent.Find("CurRound").gameObject.GetComponent<UILabel>();
         if(GetPrefs("CurRoundNumber") == "None") {
             lblCurRoundNumber.text = "1";
         }
         else {
             lblCurRoundNumber.text = GetPrefs("CurRoundNumber");
         }
-        cardPanel = transform.parent.gameObject.transform.Find("CardPanel").gameObject.GetComponent<UIPanel>();
+        cardPanel = transform.parent.Find("CardPanel").gameObject.GetComponent<UIPanel>();
         cardPanel.depth = 8;
 
         btnCancel1 = arrangPanel.transform.Find("CancelButton1").gameObject.GetComponent<UISprite>();
@@ -205,15 +205,15 @@ public partial class CardArrange : BaseGame {
         btnThrowCard = arrangPanel.transform.Find("ThrowCard").gameObject.GetComponent<UISprite>();
         txtErrorSentence = arrangPanel.transform.Find("ErrorSentence").gameObject.GetComponent<UISprite>();
 
-        Word_Ready = transform.parent.gameObject.transform.Find("Ready").gameObject.GetComponent<UISprite>();
+        Word_Ready = transform.parent.Find("Ready").gameObject.GetComponent<UISprite>();
 
         PlayerCount = int.Parse(GetPrefs("PeopleCount"));
 
-        RoomCloseAlertPanel = transform.parent.parent.gameObject.transform.Find("RoomCloseAgreeDlgPanel").gameObject.GetComponent<UIPanel>();
+        RoomCloseAlertPanel = transform.parent.parent.Find("RoomCloseAgreeDlgPanel").gameObject.GetComponent<UIPanel>();
 
-        SpecialCardAlertPanel = transform.parent.parent.gameObject.transform.Find("SpecialPanel").gameObject.GetComponent<UIPanel>();
+        SpecialCardAlertPanel = transform.parent.parent.Find("SpecialPanel").gameObject.GetComponent<UIPanel>();
         SpecialCardAlertPanel.gameObject.SetActive(false);
-        x = -336f;
+        x = default_x;
 
         string curEnteredroomString = GetPrefs("RoomAllData");
         poker.Core.Packet.RoundInfo curEnteredroom = JsonUnity.JsonUnityDecode<poker.Core.Packet.RoundInfo>(curEnteredroomString);
@@ -255,9 +255,9 @@ public partial class CardArrange : BaseGame {
             UI2DSprite gunRotateSprite = GunRotatingAniObj.transform.GetComponent<UI2DSprite>();
             UI2DSpriteAnimation sprAnimationCom = GunRotatingAniObj.transform.GetComponent<UI2DSpriteAnimation>();
             string gunRotateSpriteName = gunRotateSprite.sprite2D.name;
-            int tmp = sprAnimationCom.frames.Length;
+            int frameCount = sprAnimationCom.frames.Length;
             string rotatingAniNumber = gunRotateSpriteName.Substring(7);
-            if(int.Parse(rotatingAniNumber) == tmp - 1) {
+            if(int.Parse(rotatingAniNumber) == frameCount - 1) {
                 GameObject.DestroyObject(GunRotatingAniObj);
                 GunShootingAniObj = AddPrefabsForGun(aniPrefabsName2, new Vector3(0, 0), curShootingAniPanel.transform);
                 bAnimationEnded = false;
@@ -266,11 +266,11 @@ public partial class CardArrange : BaseGame {
 
         // 枪打子弹标记
         if(!bAnimationEnded) {
-            UI2DSprite gunRotateSprite = GunShootingAniObj.transform.GetComponent<UI2DSprite>();
+            UI2DSprite gunShootSprite = GunShootingAniObj.transform.GetComponent<UI2DSprite>();
             UI2DSpriteAnimation sprAnimationCom = GunShootingAniObj.transform.GetComponent<UI2DSpriteAnimation>();
-            string gunRotateSpriteName = gunRotateSprite.sprite2D.name;
-            int tmp = sprAnimationCom.frames.Length;
-            string shootingAniNumber = gunRotateSpriteName.Substring(7);
+            string gunShootSpriteName = gunShootSprite.sprite2D.name;
+            int frameCount = sprAnimationCom.frames.Length;
+            string shootingAniNumber = gunShootSpriteName.Substring(7);
             if(int.Parse(shootingAniNumber) == 3 && !bDIsplayedBullet) {
                 bDIsplayedBullet = true;
                 if(bulletPanelIdx != -1) {
@@ -298,7 +298,7 @@ public partial class CardArrange : BaseGame {
                     }
                 }
             }
-            else if(int.Parse(shootingAniNumber) == tmp / 3 - 1 && nLastGunFireAniNumber != tmp / 3 - 1) // 每个角度的枪，3发子弹的最后一个「表示子弹的动作结束的地方」
+            else if(int.Parse(shootingAniNumber) == frameCount / 3 - 1 && nLastGunFireAniNumber != frameCount / 3 - 1) // 每个角度的枪，3发子弹的最后一个「表示子弹的动作结束的地方」
               {
                 nGunFireAniCount++;
                 if(nGunFireAniCount == 3) {
@@ -326,8 +326,8 @@ public partial class CardArrange : BaseGame {
                     if(curEnteredroom.playtable.playerList[shooter].targetPlayerList.Count == maxPlayers - 1) {
                         curMachinGunShooterName = curEnteredroom.playtable.playerList[shooter].nickName;
                         for(int i = 0; i < maxPlayers; i++) {
-                            UILabel tmppudo_label = playerPanels[i].transform.Find("UserName").gameObject.GetComponent<UILabel>();
-                            if(curEnteredroom.playtable.playerList[shooter].nickName != tmppudo_label.text && tmppudo_label.text != "New Label") {
+                            UILabel userNameLabel = playerPanels[i].transform.Find("UserName").gameObject.GetComponent<UILabel>();
+                            if(curEnteredroom.playtable.playerList[shooter].nickName != userNameLabel.text && userNameLabel.text != "New Label") {
                                 PanelIndexToShoot_MachineGun.Add(i); // 添加枪的射击的人的panelid
                             }
                         }
@@ -352,7 +352,7 @@ public partial class CardArrange : BaseGame {
             string spriteImageName = imageCom.sprite2D.name;
             if(spriteImageName == "Plist10_3") {
                 GameObject.DestroyObject(MachineGunBulletObj1);
-                UILabel tmppudoo_label = playerPanels[PanelIndexToShoot_MachineGun[1]].transform.Find("UserName").gameObject.GetComponent<UILabel>();
+                UILabel userNameLabel = playerPanels[PanelIndexToShoot_MachineGun[1]].transform.Find("UserName").gameObject.GetComponent<UILabel>();
                 curShootingAniPanel = playerPanels[PanelIndexToShoot_MachineGun[1]].transform.Find("BulletPanel").gameObject.GetComponent<UIPanel>();
                 curShootingAniPanel.gameObject.SetActive(true);
 
@@ -364,7 +364,7 @@ public partial class CardArrange : BaseGame {
             string spriteImageName = imageCom.sprite2D.name;
             if(spriteImageName == "Plist10_3") {
                 GameObject.DestroyObject(MachineGunBulletObj2);
-                UILabel tmppudo_label = playerPanels[PanelIndexToShoot_MachineGun[2]].transform.Find("UserName").gameObject.GetComponent<UILabel>();
+                UILabel userNameLabel = playerPanels[PanelIndexToShoot_MachineGun[2]].transform.Find("UserName").gameObject.GetComponent<UILabel>();
                 curShootingAniPanel = playerPanels[PanelIndexToShoot_MachineGun[2]].transform.Find("BulletPanel").gameObject.GetComponent<UIPanel>();
                 curShootingAniPanel.gameObject.SetActive(true);
                 MachineGunBulletObj3 = AddPrefabsForGun("ShootingMachineGun", new Vector3(-500, 150), curShootingAniPanel.transform);

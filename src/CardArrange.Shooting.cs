@@ -159,15 +159,15 @@ public partial class CardArrange : BaseGame
         {
             // A score list with 0 entries marks a special-hand player, because GettingRoundResult
             // fills scores only for players whose specialScore is 0.
-            bool bSickOfWin = false;
+            bool bExistSpecialCard = false;
             for (int i = 0; i < PlayerCount; i++)
             {
                 if (AllPlayerScores[i].Count == 0)
                 {
-                    bSickOfWin = true;
+                    bExistSpecialCard = true;
                 }
             }
-            if (bSickOfWin == false)
+            if (bExistSpecialCard == false)
             {
                 // Without special hands the result is shown at once; otherwise the card flip runs
                 // first and shows the result when it ends.
@@ -211,25 +211,25 @@ public partial class CardArrange : BaseGame
 
         // Special Card 조각 초기화.
         {
-            int specialCardPlayer = 0;
+            int specialCardPlayerCount = 0;
             for(int i=0; i<PlayerCount; i++)
             {
                 if (AllPlayerScores[i].Count == 0)
-                    specialCardPlayer++;
+                    specialCardPlayerCount++;
             }
             WaitForSeconds delaySeconds = new WaitForSeconds(0.8f);
             int nIndex = 0;
             // Walks the seated panels and stops early once every special player has been flipped.
             for (int nPlayerIdx = 0; nPlayerIdx < PlayerCount; nPlayerIdx++)
             {
-                if (nIndex == specialCardPlayer) break;
+                if (nIndex == specialCardPlayerCount) break;
                 if (AllPlayerScores[nPlayerIdx].Count == 0)
                 {
-                    for (int onCardIdx = 0; onCardIdx < 13; onCardIdx++)
+                    for (int nCardIdx = 0; nCardIdx < 13; nCardIdx++)
                     {
                         // Each card object needs at least two TweenScale components: index 0
                         // shrinks and index 1 grows back, and the finish event is tied to index 1.
-                        GameObject CurObject = CompareCardPanelList[nPlayerIdx].transform.Find(compareCardNameArray[onCardIdx]).gameObject;
+                        GameObject CurObject = CompareCardPanelList[nPlayerIdx].transform.Find(compareCardNameArray[nCardIdx]).gameObject;
                         TweenScale[] CurTweenScaleArray = CurObject.GetComponents<TweenScale>();
                         // FlippingSpecialCard is registered on every card, so it runs once for
                         // each flipped card; it redraws all special panels each time, which makes
@@ -314,23 +314,23 @@ public partial class CardArrange : BaseGame
         {
             if (AllPlayerScores[nPlayerIdx].Count == 0)
             {
-                string prefabNameForAni1 = string.Empty;
+                string titleObjectName = string.Empty;
                 // 광탈여부, 기리기리, 삥, 백스트레이트, 도스트레이트, 10카드 스트레이트, 트리플, 플러쉬, 마운틴, 풀 스트레이트,
                 // 골드 스트레이트, 그린 스트레이트, 블루 스트레이트, 레드 스트레이트
                 for(int i=1; i<15; i++)
                 {
                     // All 14 title variants are hidden first so only the one for this round is
                     // left showing.
-                    prefabNameForAni1 = "SpecialCardTitle_" + i.ToString();
+                    titleObjectName = "SpecialCardTitle_" + i.ToString();
 
-                    UISprite CurTitleObject = CompareCardPanelList[nPlayerIdx].transform.Find(prefabNameForAni1).gameObject.GetComponent<UISprite>();
+                    UISprite CurTitleObject = CompareCardPanelList[nPlayerIdx].transform.Find(titleObjectName).gameObject.GetComponent<UISprite>();
                     CurTitleObject.gameObject.SetActive(false);
                 }
                 if (nPlayerIdx == 0)
                 {
                     // The local player's special title index comes from prefs; other players'
                     // indexes come from the server data.
-                    prefabNameForAni1 = "SpecialCardTitle_" + GetPrefs("SpecialCardIndex");
+                    titleObjectName = "SpecialCardTitle_" + GetPrefs("SpecialCardIndex");
                 }
                 else
                 {
@@ -338,7 +338,7 @@ public partial class CardArrange : BaseGame
                     RoundInfo newRoundInfo = JsonUnity.JsonUnityDecode<RoundInfo>(AllPlayersInfo);
 
                     var name = playerPanels[nPlayerIdx].transform.Find("UserName").gameObject.GetComponent<UILabel>();
-                    int nTempGetSpecialIndex = 0;
+                    int nSpecialTitleIndex = 0;
                     for (int j = 0; j < PlayerCount; j++)
                     {
                         // This looks up playerList by the name on the panel, so it does not depend
@@ -348,15 +348,15 @@ public partial class CardArrange : BaseGame
                             // specialScoreMode minus 19 gives the title suffix, so the enum values
                             // must be laid out to give 1 to 14 (for example a mode of 20 maps to
                             // "SpecialCardTitle_1").
-                            nTempGetSpecialIndex = (int)newRoundInfo.playtable.playerList[j].specialScoreMode - 19;
-                            prefabNameForAni1 = "SpecialCardTitle_" + nTempGetSpecialIndex.ToString();
+                            nSpecialTitleIndex = (int)newRoundInfo.playtable.playerList[j].specialScoreMode - 19;
+                            titleObjectName = "SpecialCardTitle_" + nSpecialTitleIndex.ToString();
                         }
                     }
                     
                 }
 
 
-                UISprite CurTitleObject_2 = CompareCardPanelList[nPlayerIdx].transform.Find(prefabNameForAni1).gameObject.GetComponent<UISprite>();
+                UISprite CurTitleObject_2 = CompareCardPanelList[nPlayerIdx].transform.Find(titleObjectName).gameObject.GetComponent<UISprite>();
                 CurTitleObject_2.gameObject.SetActive(true);
 
                 CompareCardPanelList[nPlayerIdx].transform.Find("1_1").gameObject.GetComponent<UI2DSprite>().sprite2D = sprs[player_0_1[nPlayerIdx][0]];
@@ -378,12 +378,12 @@ public partial class CardArrange : BaseGame
 
                 // 2019_09_27 - Special 플레이어들은 몇몇이 될 수 있기 때문에 패널 자체를 지정해야 한다.
                 // 또한, 2중리스트 내 8번째 것은 순수점수로서 나타나야 하므로 이것을 가져와야 한다.
-                UILabel CurTitleObject_3 = CompareCardPanelList[nPlayerIdx].transform.Find("lblSpecialScore").gameObject.GetComponent<UILabel>();
+                UILabel CurSpecialScoreLabel = CompareCardPanelList[nPlayerIdx].transform.Find("lblSpecialScore").gameObject.GetComponent<UILabel>();
                 // A missing score entry is swallowed here and the label is simply left hidden.
                 try
                 {
-                    CurTitleObject_3.text = RoundScoresForPlayerPanel[nPlayerIdx].ToString();
-                    CurTitleObject_3.gameObject.SetActive(true);
+                    CurSpecialScoreLabel.text = RoundScoresForPlayerPanel[nPlayerIdx].ToString();
+                    CurSpecialScoreLabel.gameObject.SetActive(true);
                 }
                 catch (Exception e)
                 {
@@ -392,8 +392,8 @@ public partial class CardArrange : BaseGame
             }
             else
             {
-                UILabel CurTitleObject_3 = CompareCardPanelList[nPlayerIdx].transform.Find("lblSpecialScore").gameObject.GetComponent<UILabel>();
-                CurTitleObject_3.gameObject.SetActive(false);
+                UILabel CurSpecialScoreLabel = CompareCardPanelList[nPlayerIdx].transform.Find("lblSpecialScore").gameObject.GetComponent<UILabel>();
+                CurSpecialScoreLabel.gameObject.SetActive(false);
             }
         }
     }
@@ -803,21 +803,21 @@ public partial class CardArrange : BaseGame
     {
         // The prefab must exist under Resources/Prefabs; if it does not, Instantiate receives null
         // and fails.
-        GameObject nSlotItemFrame00 = Resources.Load("Prefabs/" + prefabName) as GameObject;
-        GameObject slotItemPickSlot = Instantiate(nSlotItemFrame00) as GameObject;
-        if (slotItemPickSlot.name == null)
-            slotItemPickSlot.name = "bullet";
+        GameObject gunPrefab = Resources.Load("Prefabs/" + prefabName) as GameObject;
+        GameObject gunAniObj = Instantiate(gunPrefab);
+        if (gunAniObj.name == null)
+            gunAniObj.name = "bullet";
         if (pTransform != null)
-            slotItemPickSlot.transform.parent = pTransform;
+            gunAniObj.transform.parent = pTransform;
 
         // The name is always overwritten here, so the earlier default name never stays.
-        slotItemPickSlot.name = "Ani_" + prefabName;
+        gunAniObj.name = "Ani_" + prefabName;
         // Scale and position are set after parenting so they are local to the panel and not
         // carried over from the prefab.
-        slotItemPickSlot.transform.localScale = new Vector3(1f, 1f, 1f);
-        slotItemPickSlot.transform.localPosition = tmpVector;
-        slotItemPickSlot.SetActive(true);
-        return slotItemPickSlot;
+        gunAniObj.transform.localScale = new Vector3(1f, 1f, 1f);
+        gunAniObj.transform.localPosition = tmpVector;
+        gunAniObj.SetActive(true);
+        return gunAniObj;
     }
 
     /// <summary>

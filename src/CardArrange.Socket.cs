@@ -190,11 +190,11 @@ public partial class CardArrange : BaseGame {
 
                 // This is the same test as in state 5. If others are still arranging, the result
                 // view is rebuilt. Otherwise the table waits for the next round's ready marks.
-                ActivePlayer resultOtherPlayer = roundInfo.playtable.playerList.Find (x =>
+                ActivePlayer arrangingOtherPlayer = roundInfo.playtable.playerList.Find (x =>
                     x.isRoom && ((x.RoundState == 4) || (x.RoundState == 5)) &&
                     (x.nickName != GetPrefs ("NickName")));
 
-                if (resultOtherPlayer == null) {
+                if (arrangingOtherPlayer == null) {
                     ReadyButton.SetActive (true);
                     WeChatButton.SetActive (false);
 
@@ -364,12 +364,12 @@ public partial class CardArrange : BaseGame {
         cardIndexList = new List<int> ();
 
         List<Card> l_cardList = newRoundInfo.playtable.playerList [myIdxInPlayerList].fullCardList;
-        int specialScoreIdx = (int)newRoundInfo.playtable.playerList [myIdxInPlayerList].specialScoreMode;
+        int specialScoreMode = (int)newRoundInfo.playtable.playerList [myIdxInPlayerList].specialScoreMode;
 
         // A specialScoreMode of 0 means no special hand. Any other value is shifted down by 19, so
         // a mode of 21 is stored as index 2.
-        if (specialScoreIdx != 0) {
-            int specialScoreIndex = specialScoreIdx - 19;
+        if (specialScoreMode != 0) {
+            int specialScoreIndex = specialScoreMode - 19;
             SetPrefs ("SpecialCardIndex", specialScoreIndex.ToString ());
         } else {
             SetPrefs ("SpecialCardIndex", "None");
@@ -668,8 +668,8 @@ public partial class CardArrange : BaseGame {
 
                 break;
             case 115:
-                string strTemp = GetPrefs ("RoomAllData");
-                poker.Core.Packet.RoundInfo serverInfo = poker.Core.Packet.JsonUnity.JsonUnityDecode<poker.Core.Packet.RoundInfo> (strTemp);
+                string strRoomAllData = GetPrefs ("RoomAllData");
+                poker.Core.Packet.RoundInfo serverInfo = poker.Core.Packet.JsonUnity.JsonUnityDecode<poker.Core.Packet.RoundInfo> (strRoomAllData);
                 for (int i = 0; i < PlayerCount; i++) { 
                     UILabel lblUserNameOther = AllPlayerList [i].transform.Find ("UserName").gameObject.GetComponent<UILabel> ();
                     // These shared fields are pointed at each panel on the way through the loop.

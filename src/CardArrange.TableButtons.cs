@@ -321,29 +321,29 @@ public partial class CardArrange : BaseGame
         HandCardInfo handCardInfo = new HandCardInfo();
 
         List<LayerCard> potCardList = new List<LayerCard>();
-        LayerCard tempCard1 = new LayerCard();
-        LayerCard tempCard2 = new LayerCard();
-        LayerCard tempCard3 = new LayerCard();
+        LayerCard layerCard1 = new LayerCard();
+        LayerCard layerCard2 = new LayerCard();
+        LayerCard layerCard3 = new LayerCard();
 
         // Row lengths of 3, 5 and 5 are fixed here; shorter selected lists throw before anything
         // is sent.
         for(int i = 0; i < 3 ; i ++)
         {
-            tempCard1.CardList.Add(MakingCard(selectedCardsNumber_1[i]));
+            layerCard1.CardList.Add(MakingCard(selectedCardsNumber_1[i]));
         }
-        potCardList.Add(tempCard1);
+        potCardList.Add(layerCard1);
 
         for(int i = 0; i < 5 ; i ++)
         {
-            tempCard2.CardList.Add(MakingCard(selectedCardsNumber_2[i]));
+            layerCard2.CardList.Add(MakingCard(selectedCardsNumber_2[i]));
         }
-        potCardList.Add(tempCard2);
+        potCardList.Add(layerCard2);
 
         for(int i = 0; i < 5 ; i ++)
         {
-            tempCard3.CardList.Add(MakingCard(selectedCardsNumber_3[i]));
+            layerCard3.CardList.Add(MakingCard(selectedCardsNumber_3[i]));
         }
-        potCardList.Add(tempCard3);
+        potCardList.Add(layerCard3);
 
         handCardInfo.reqID = 102;
         handCardInfo.reqData = GetPrefs("RoomNumber");
@@ -382,8 +382,8 @@ public partial class CardArrange : BaseGame
     void Display_PlayersInfo_AllRoundResult()
     {
         PlayerCount = int.Parse(GetPrefs("PeopleCount"));
-        string defaultData = GetPrefs("RoomAllData");
-        RoundInfo roundinfoForPlayerName = JsonUnity.JsonUnityDecode<RoundInfo>(defaultData);
+        string roomAllData = GetPrefs("RoomAllData");
+        RoundInfo roundinfoForPlayerName = JsonUnity.JsonUnityDecode<RoundInfo>(roomAllData);
 
         // The local player's score is added first and all others after, so list index 0 is always
         // this player and later indexes follow table order with the local player skipped.

@@ -585,9 +585,9 @@ public partial class CardArrange : BaseGame {
 		// Starts at 1 because seat 0 is this player.
 		for (int i = 1; i < nCount; i++) {
 
-			UISprite agreePlayerReadyCheck = playerPanels [i].transform.Find ("ReadyFinished").gameObject.GetComponent<UISprite>();
+			UISprite sptReadyFinish = playerPanels [i].transform.Find ("ReadyFinished").gameObject.GetComponent<UISprite>();
 
-			if (agreePlayerReadyCheck.isActiveAndEnabled)
+			if (sptReadyFinish.isActiveAndEnabled)
 				readycount++;
 		}
 
@@ -600,9 +600,9 @@ public partial class CardArrange : BaseGame {
 	}
 
 	private void SendPacket(int reqID, string reqData)	{
-        SocketPacket potCardInfo = new SocketPacket();
-        potCardInfo.reqID = reqID;
-        potCardInfo.reqData = reqData;
-        _socket.SendData (potCardInfo);
+        SocketPacket packet = new SocketPacket();
+        packet.reqID = reqID;
+        packet.reqData = reqData;
+        _socket.SendData (packet);
 	}
 }
