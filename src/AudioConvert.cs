@@ -70,14 +70,14 @@ public class AudioConvert
             afterComStream = new MemoryStream();
             binaryFormatter.Serialize(giMemoryStream, gi);
 
-            int qwe = (int)giMemoryStream.Length;
-            using (BinaryWriter aa = new BinaryWriter(afterComStream, System.Text.Encoding.ASCII))
+            int dataLength = (int)giMemoryStream.Length;
+            using (BinaryWriter writer = new BinaryWriter(afterComStream, System.Text.Encoding.ASCII))
             {
                 //写入保存文件大小
-                aa.Write(qwe);
+                writer.Write(dataLength);
                 //压缩文件gi.dat对象
                 BZip2OS = new BZip2OutputStream(afterComStream);
-                BZip2OS.Write(giMemoryStream.ToArray(), 0, qwe);
+                BZip2OS.Write(giMemoryStream.ToArray(), 0, dataLength);
                 // Closing flushes the last compressed block. MemoryStream.ToArray still works
                 // after the stream is closed.
                 BZip2OS.Close();
@@ -88,7 +88,7 @@ public class AudioConvert
                 giMemoryStream.Close();
                 afterComStream.Close();
                 st.Close();
-                aa.Close();
+                writer.Close();
             }
         }
         finally
@@ -129,15 +129,15 @@ public class AudioConvert
 
                 try
                 {
-                    using (BinaryReader aa = new BinaryReader(gifileStream, System.Text.Encoding.ASCII))
+                    using (BinaryReader reader = new BinaryReader(gifileStream, System.Text.Encoding.ASCII))
                     {
                         //读取文件大小
-                        int qwe = (int)aa.ReadInt32();
+                        int dataLength = reader.ReadInt32();
 
                         //压缩文件gi.dat对象
                         BZip2IS = new BZip2InputStream(gifileStream);
                         // The buffer is sized from the stored length prefix.
-                        byte[] decompressFile = new byte[qwe];
+                        byte[] decompressFile = new byte[dataLength];
 
                         BZip2IS.Read(decompressFile, 0, decompressFile.Length);
 
@@ -148,7 +148,7 @@ public class AudioConvert
 
                         BZip2IS.Close();
                         giMemoryStream.Close();
-                        aa.Close();
+                        reader.Close();
                     }
                 }
                 finally

@@ -262,7 +262,7 @@ public class SocketClient : MonoBehaviour
 
 				IAsyncResult result = handler.BeginReceive(_state.buffer,
 															0,
-															20480,
+															StateObject.BufferSize,
 															0,
                                                             new AsyncCallback(OnReceiveCallback), _state.workSocket);
 			}

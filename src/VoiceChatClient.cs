@@ -68,18 +68,18 @@ public class VoiceChatClient{
 			byte[] msg = new byte[4096];
 			int count = 0;
 
-			byte[] lenStr;
+			byte[] headerBytes;
 
-				lenStr = System.BitConverter.GetBytes (tableID);
-				_VoiceSocket.Send (lenStr);
+				headerBytes = System.BitConverter.GetBytes (tableID);
+				_VoiceSocket.Send (headerBytes);
 			
 			fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
 
 			int length = (int)fs.Length;
 
 
-			lenStr = System.BitConverter.GetBytes (length);
-			_VoiceSocket.Send(lenStr);
+			headerBytes = System.BitConverter.GetBytes (length);
+			_VoiceSocket.Send(headerBytes);
 			while ((count = fs.Read(msg, 0, msg.Length)) > 0)
 			{
 				_VoiceSocket.Send(msg, count, 0);
