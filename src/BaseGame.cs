@@ -190,9 +190,7 @@ public class BaseGame:MonoBehaviour
 	
 	public string getIPAddress()
 	{
-		string ipAddress = string.Empty;
-        ipAddress = Network.player.ipAddress;
-		return ipAddress;
+		return Network.player.ipAddress;
 	}
 	
 	/// <summary>
@@ -232,11 +230,11 @@ public class BaseGame:MonoBehaviour
 			string strView = _socket.gameManager.name;
 			if(strView == "CardPanel" || strView == "BackgroundPanel") //Game is over
 			{
-				string game = ReceiveMsg;
-				RoundInfo ri = JsonUnity.JsonUnityDecode<RoundInfo >(game);
+				string jsonRoomAllData = ReceiveMsg;
+				RoundInfo ri = JsonUnity.JsonUnityDecode<RoundInfo >(jsonRoomAllData);
 				SetPrefs("NickName",ri.reqNickName);
 				SetPrefs("CurGameState","Opened");
-				SetPrefs("RoomAllData",game);
+				SetPrefs("RoomAllData",jsonRoomAllData);
 				SetPrefs("RoundCount",ri.playtable.roundLimit.ToString());
 				SetPrefs("RestoredStatus","True");
 				SetPrefs("StartTime",ri.startTime);
@@ -358,8 +356,7 @@ public class BaseGame:MonoBehaviour
 	
 	public string LoadUserInfo()
 	{
-		string userinfo = PlayerPrefs.GetString("playerinfo","test");
-		return userinfo;
+		return PlayerPrefs.GetString("playerinfo","test");
 	}
 	
 	/// <summary>

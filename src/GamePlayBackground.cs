@@ -306,14 +306,14 @@ public class GamePlayBackground : BaseGame
             }
 
 
-            string tmpPhotonUSERNAME = newRoundInfo.playtable.playerList[i].figureurl; //微信头像路径
+            string photonUrl = newRoundInfo.playtable.playerList[i].figureurl; //微信头像路径
 
             // tmpCounter is not raised for the local player, so this clears panel 0 only when the
             // local player comes first in the list; otherwise it clears the panel of the last
             // other player placed.
-            UISprite sprSelfReady = playerPanels[tmpCounter].transform.Find("ReadyFinished").gameObject.GetComponent<UISprite>();
+            UISprite sprReadyFinished = playerPanels[tmpCounter].transform.Find("ReadyFinished").gameObject.GetComponent<UISprite>();
             
-            sprSelfReady.gameObject.SetActive(false);
+            sprReadyFinished.gameObject.SetActive(false);
             UISprite sprCardArrangeComplete = playerPanels[tmpCounter].transform.Find("CardArrangeComplete").gameObject.GetComponent<UISprite>();
             UISprite sprCardArrange = playerPanels[tmpCounter].transform.Find("CardArrange").gameObject.GetComponent<UISprite>();
 
@@ -322,7 +322,7 @@ public class GamePlayBackground : BaseGame
         }
         // Hides panels from the player count up to index 5; the loop expects playerPanels to hold
         // at least six entries.
-        for (int i = newRoundInfo.playtable.playerList.Count; i < 6; i++)
+        for (int i = newRoundInfo.playtable.playerList.Count; i < Common.MaxGamePlayerCount; i++)
         {
             playerPanels[i].gameObject.SetActive(false);
         }
@@ -342,14 +342,14 @@ public class GamePlayBackground : BaseGame
                 UILabel tmpNameLabel = playerPanels[j].transform.Find("UserName").gameObject.GetComponent<UILabel>();
                 if (tmpNameLabel.text == tmpNickName)
                 {
-                    UISprite sprSelfReady = playerPanels[j].transform.Find("ReadyFinished").gameObject.GetComponent<UISprite>();
+                    UISprite sprReadyFinished = playerPanels[j].transform.Find("ReadyFinished").gameObject.GetComponent<UISprite>();
                     if (isGameReady)
                     {
-                        sprSelfReady.gameObject.SetActive(true);
+                        sprReadyFinished.gameObject.SetActive(true);
                     }
                     else
                     {
-                        sprSelfReady.gameObject.SetActive(false);
+                        sprReadyFinished.gameObject.SetActive(false);
                     }
 
                     //如果所有的人都准备好了，那么启动开始算牌的倒数动作
@@ -387,17 +387,17 @@ public class GamePlayBackground : BaseGame
                 UILabel tmpNameLabel = playerPanels[j].transform.Find("UserName").gameObject.GetComponent<UILabel>();
                 if (tmpNameLabel.text == tmpNickName)
                 {
-                    UISprite sprSelfArrangeComplete = playerPanels[j].transform.Find("CardArrangeComplete").gameObject.GetComponent<UISprite>();
-                    UISprite sprSelfArrange = playerPanels[j].transform.Find("CardArrange").gameObject.GetComponent<UISprite>();
+                    UISprite sprCardArrangeComplete = playerPanels[j].transform.Find("CardArrangeComplete").gameObject.GetComponent<UISprite>();
+                    UISprite sprCardArrange = playerPanels[j].transform.Find("CardArrange").gameObject.GetComponent<UISprite>();
                     if (isCardComplete)
                     {
-                        sprSelfArrange.gameObject.SetActive(false);
-                        sprSelfArrangeComplete.gameObject.SetActive(true);
+                        sprCardArrange.gameObject.SetActive(false);
+                        sprCardArrangeComplete.gameObject.SetActive(true);
                     }
                     else
                     {
-                        sprSelfArrange.gameObject.SetActive(true);
-                        sprSelfArrangeComplete.gameObject.SetActive(false);
+                        sprCardArrange.gameObject.SetActive(true);
+                        sprCardArrangeComplete.gameObject.SetActive(false);
                     }
 
                 }
@@ -570,8 +570,7 @@ public class GamePlayBackground : BaseGame
             // 107 brings the full room state: it is cached, the screen is redrawn from it, and
             // entry is announced again.
             case 107:
-                string tmpMsg = ReceiveMsg;
-                SetPrefs("RoomAllData", tmpMsg);
+                SetPrefs("RoomAllData", ReceiveMsg);
                 DisplayAllPlayersInfo();
                 SendEnterRoom();
                 break;
@@ -682,8 +681,8 @@ public class GamePlayBackground : BaseGame
         // all ready.
         for (int j = 1; j < tmpMaxGamePlayerCount; j++)
         {
-            UISprite sprSelfReady = playerPanels[j].transform.Find("ReadyFinished").gameObject.GetComponent<UISprite>();
-            if (sprSelfReady.isActiveAndEnabled)
+            UISprite sprReadyFinished = playerPanels[j].transform.Find("ReadyFinished").gameObject.GetComponent<UISprite>();
+            if (sprReadyFinished.isActiveAndEnabled)
             {
                 tmpReadyPlayerCount++;
             }

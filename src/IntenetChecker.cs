@@ -103,18 +103,18 @@ public class IntenetChecker: BaseGame
 	public override GameObject AddPrefabs (string prefabName, Transform pTransform = null)
 	{
 		GameObject go = Resources.Load ("Prefabs/" + prefabName) as GameObject;
-		GameObject prefab = Instantiate (go) as GameObject;
+		GameObject objUi = Instantiate (go) as GameObject;
 
-		if (prefab.name == null)
-			prefab.name = "bullet";
+		if (objUi.name == null)
+			objUi.name = "bullet";
 		if(pTransform != null)
-			prefab.transform.parent = pTransform;
-		prefab.transform.localScale = go.transform.localScale;
-		prefab.transform.localPosition = go.transform.localPosition;
-		prefab.SetActive (true);
-		SetUIButtonEvent (prefab, "btnClose", "DestoryDlg");
+			objUi.transform.parent = pTransform;
+		objUi.transform.localScale = go.transform.localScale;
+		objUi.transform.localPosition = go.transform.localPosition;
+		objUi.SetActive (true);
+		SetUIButtonEvent (objUi, "btnClose", "DestoryDlg");
 		
-		return prefab;
+		return objUi;
 	}
 	public override void SetUIButtonEvent(GameObject curObject, string btnName, string methodName,
 	                             MonoBehaviour targete = null, EventDelegate.Parameter[] paramList = null)

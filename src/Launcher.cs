@@ -35,9 +35,9 @@ public class Launcher : MonoBehaviour
     public void GetAppInfo()
     {      
         AppInfo appInfo = null;
-        AutoPatch prefab = new AutoPatch ();
+        AutoPatch autoPatch = new AutoPatch ();
         url = string.Format("{0}{1}?api_token={2}", url, appid, apiToken);
-        appInfo = prefab.GetJsonResponse(url);
+        appInfo = autoPatch.GetJsonResponse(url);
     }
 
     // Update is called once per frame

@@ -137,9 +137,9 @@ public class Main : BaseGame
             {
                 SetPrefs("MyAccountImageUrl", wechatInfoData.headimgurl.ToString());
                 UserIcon.gameObject.SetActive(false);
-                Download2DSprite dwSprite4 = userLogo.transform.GetComponent<Download2DSprite>();
-                dwSprite4.url = wechatInfoData.headimgurl.ToString();
-                dwSprite4.StartDownload();
+                Download2DSprite dwSprite = userLogo.transform.GetComponent<Download2DSprite>();
+                dwSprite.url = wechatInfoData.headimgurl.ToString();
+                dwSprite.StartDownload();
             }
             else
             {
@@ -244,11 +244,10 @@ public class Main : BaseGame
 
         SocketPacket receivedPacket = JsonUnity.JsonUnityDecode<SocketPacket>(ReceiveMsg);
 
-        int iCount = receivedPacket.reqID;
         // Stored before the switch, so SendRoomNumber below can read it.
         sReceivedRoomNum = receivedPacket.reqData;
 
-        switch (iCount)
+        switch (receivedPacket.reqID)
         {
             case 95:
                 GameUserInfo aGameUserData = JsonUnity.JsonUnityDecode<GameUserInfo>(ReceiveMsg);
@@ -331,15 +330,15 @@ public class Main : BaseGame
                         break;
 
                     case "JOIN":
-                        string tempString = receivedPacket.reqData;
+                        string joinResult = receivedPacket.reqData;
 
                         // "NoTable", "NoCreate" and "Playing" all show the same failure dialog.
-                        if (tempString == "NoTable" || tempString == "NoCreate")
+                        if (joinResult == "NoTable" || joinResult == "NoCreate")
                         {
                             WaitingPanel.SetActive(false);
                             ConnectToRoomFailed.gameObject.SetActive(true);
                         }
-                        else if (tempString == "Join")
+                        else if (joinResult == "Join")
                         {
 
                             SetPrefs("CurMyCreateState", "RoomJoined");
@@ -369,7 +368,7 @@ public class Main : BaseGame
 
                             SceneManager.LoadScene("GamePlay");
                         }
-                        else if (tempString == "Playing")
+                        else if (joinResult == "Playing")
                         {
                             WaitingPanel.SetActive(false);
                             ConnectToRoomFailed.gameObject.SetActive(true);
