@@ -59,9 +59,9 @@ public class ChatValue : BaseGame {
 			int index = 0;
 			// The voice clip index is the 1-based position of the matching sentence; soundPath
 			// keeps its previous value when nothing matches.
-			foreach(string rnd in Common.SpeakSentances){
+			foreach(string sentence in Common.SpeakSentances){
 				index++;
-				if(rnd.Equals(msg)){
+				if(sentence.Equals(msg)){
 					soundPath = "Res/sound/talk/chat_"+index;
 				}
 			}

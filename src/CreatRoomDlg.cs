@@ -35,17 +35,17 @@ public class CreatRoomDlg : BaseGame {
 		roominfo.reqData     = string.Empty;
 		
 		int gameMode  = int.Parse(GetPrefs("CardGameMode"));
-		int roomCount = int.Parse(GetPrefs("ManCount"));
+		int playerCount = int.Parse(GetPrefs("ManCount"));
 
 		int mainSuit = int.Parse(GetPrefs("AddMainSuit"));
 
 
 		// Mode 5 or five and more players add the main suit; six players also need a sub suit.
-		if(gameMode == 5 || roomCount >= 5){
+		if(gameMode == 5 || playerCount >= 5){
 			roominfo.addSuitList.Add((CardSuit)mainSuit);
 		}
 		
-		if(roomCount == 6){
+		if(playerCount == 6){
 			int subSuit = int.Parse(GetPrefs("AddSubSuit"));
 			// -1 means the sixth-player suit was never chosen, so an alert is shown instead.
 			if( subSuit == -1){
@@ -64,7 +64,7 @@ public class CreatRoomDlg : BaseGame {
 			roominfo.gameMode = (Poker.Core.Common.CardGameMode)gameMode;
 		}else{
 			// Mode follows seats, e.g. 2 players give 0 and 6 give 4.
-			roominfo.gameMode    = (Poker.Core.Common.CardGameMode)(roomCount - 2);//0,1,2,3,4
+			roominfo.gameMode    = (Poker.Core.Common.CardGameMode)(playerCount - 2);//0,1,2,3,4
 		}
 		
 		// Login시 생성한 랜덤 유저이미지 번호값을 보낸다.

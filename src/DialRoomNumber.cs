@@ -23,7 +23,6 @@ public class DialRoomNumber : BaseGame {
 	// Use this for initialization
 	void Start () {
 		btn = gameObject.GetComponent<UIButton>();
-		EventDelegate delegateTouchNumber = new EventDelegate (this, "TouchNumber");
 		btn.onClick.Add (new EventDelegate (this, "TouchNumber"));    
 	}
 	

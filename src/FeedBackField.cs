@@ -26,8 +26,8 @@ public class FeedBackField : MonoBehaviour {
 
     public GameObject AddPrefabsForReport(string prefabName, int rowIndex, Transform pTransform = null)
     {
-        GameObject go = (GameObject)Resources.Load("Prefabs/" + prefabName) as GameObject;
-        GameObject bullet = (GameObject)Instantiate(go);
+        GameObject go = (GameObject)Resources.Load("Prefabs/" + prefabName);
+        GameObject bullet = Instantiate(go);
 
         if (bullet.name == null)
             bullet.name = "bullet";

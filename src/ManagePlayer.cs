@@ -25,7 +25,6 @@ public class ManagePlayer : BaseGame
 	
 	// Update is called once per frame
 	void Update () {
-        int unused = 0;
 	}
 	
 	public void OnToggleHandler(){

@@ -50,8 +50,8 @@ public class MyFeedBack : BaseGame
 
     public GameObject AddTablePrefab(string prefabName, Transform pTransform = null)
     {
-        GameObject go = (GameObject)Resources.Load("Prefabs/" + prefabName) as GameObject;
-        GameObject bullet = (GameObject)Instantiate(go);
+        GameObject go = (GameObject)Resources.Load("Prefabs/" + prefabName);
+        GameObject bullet = Instantiate(go);
 
         if (bullet.name == null)
             bullet.name = "bullet";

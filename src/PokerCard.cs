@@ -29,7 +29,6 @@ public class PokerCard : MonoBehaviour
   {
     //设置状态背景
     ShowVisualState();
-    int index = GetCardIndex();
     // Drag start and drag over both write newIndex, so newIndex ends up as the card last hovered.
     PlayerPrefs.SetInt("newIndex", GetCardIndex());
     //重新排序
@@ -39,7 +38,6 @@ public class PokerCard : MonoBehaviour
   public void OnMouseDragOver()
   {
     //转存牌值
-    int index = GetCardIndex();
     PlayerPrefs.SetInt("newIndex", GetCardIndex());
     //重新排序
     SetCards();
@@ -49,7 +47,6 @@ public class PokerCard : MonoBehaviour
     //设置状态背景      
     ShowVisualState();
     //转存牌值
-    int index = GetCardIndex();
     // oldIndex records the card the drag last left.
     PlayerPrefs.SetInt("oldIndex", GetCardIndex());
     //重新排序
@@ -97,8 +94,7 @@ public class PokerCard : MonoBehaviour
     string name = this.name;
     // The card's index comes from the object name after its first four characters; a name that is
     // too short or not numeric after that point throws.
-    int index = Int32.Parse(name.Substring(4));
-    return index;
+    return Int32.Parse(name.Substring(4));
   }
 
 }

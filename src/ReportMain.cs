@@ -15,9 +15,9 @@ public class ReportMain : BaseGame {
     // Use this for initialization
     void Start () {
 
-        tmpContentToSend = transform.gameObject.transform.Find("Canvas").gameObject.transform.Find("ContentInputField").gameObject.GetComponent<UnityEngine.UI.InputField>();
+        tmpContentToSend = transform.Find("Canvas").Find("ContentInputField").gameObject.GetComponent<UnityEngine.UI.InputField>();
 
-        tmpTitleToSend = transform.gameObject.transform.Find("Canvas").gameObject.transform.Find("TitleInputField").gameObject.GetComponent<UnityEngine.UI.InputField>();
+        tmpTitleToSend = transform.Find("Canvas").Find("TitleInputField").gameObject.GetComponent<UnityEngine.UI.InputField>();
 
         // Updates the character count on every edit.
         tmpContentToSend.onValueChanged.AddListener((string str) => {ValueChangeCheck(); });
@@ -30,7 +30,7 @@ public class ReportMain : BaseGame {
         int tmpCurCount = tmpContentToSend.text.Length;
 
         // Looked up on each change and not cached; needs a "lblCurWords" child.
-        UILabel curLable = transform.gameObject.transform.Find("lblCurWords").gameObject.GetComponent<UILabel>();
+        UILabel curLable = transform.Find("lblCurWords").gameObject.GetComponent<UILabel>();
 
         curLable.text = tmpCurCount.ToString();
 

@@ -136,7 +136,7 @@ public class RoomInfoDlg : BaseGame {
             }
         }
         // Hides the unused seats, e.g. with 4 players panels 4 and 5 are hidden.
-        for(int i=roundinfo.playtable.playerList.Count; i<6; i++){
+        for(int i=roundinfo.playtable.playerList.Count; i<Common.MaxGamePlayerCount; i++){
 			roomInfo_PlayersPanel[i].gameObject.SetActive(false);
 		}
     }

@@ -16,9 +16,9 @@ public class ScoreField : BaseGame {
 	void OnEnable () {
 
         // Throws if the stored JSON is missing or has no list; Main must have stored it first.
-        string RoomInfo = GetPrefs("LogTableInfo");
+        string jsonLogTableInfo = GetPrefs("LogTableInfo");
 
-        logTableInfos = JsonUnity.JsonUnityDecode<PlayLogTableInfo>(RoomInfo);
+        logTableInfos = JsonUnity.JsonUnityDecode<PlayLogTableInfo>(jsonLogTableInfo);
         // Rows follow the list order, and rowIndex also picks the entry shown in each row.
         for (int i = 0; i < logTableInfos.playlogtableList.Count; i++)
         {
@@ -28,8 +28,8 @@ public class ScoreField : BaseGame {
 
     public GameObject AddPrefabsForReport(string prefabName, int rowIndex, Transform pTransform = null)
     {
-        GameObject go = (GameObject)Resources.Load("Prefabs/" + prefabName) as GameObject;
-        GameObject bullet = (GameObject)Instantiate(go);
+        GameObject go = (GameObject)Resources.Load("Prefabs/" + prefabName);
+        GameObject bullet = Instantiate(go);
 
         if (bullet.name == null)
             bullet.name = "bullet";

@@ -47,7 +47,7 @@ public class SoundSetupDlg : BaseGame {
     public void LogOutButtonTapped() {
         SetPrefs("WeChatLogOut", "True");
 
-        UIPanel tmpPanel = gameObject.transform.gameObject.GetComponent<UIPanel>();
+        UIPanel tmpPanel = gameObject.GetComponent<UIPanel>();
         tmpPanel.gameObject.SetActive(false);
 
         SocketPacket packet = new SocketPacket();

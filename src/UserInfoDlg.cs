@@ -60,8 +60,8 @@ public class UserInfoDlg : BaseGame {
 
                 UserTempIcon.gameObject.SetActive(true);
 
-                Sprite[] array = Resources.LoadAll<Sprite>("Res/New/GamePlay/USER_FACE_IMAGE");
-                UserTempIcon.GetComponent<UI2DSprite>().sprite2D = array[int.Parse(GetPrefs("CurPlayerImageNumber"))];
+                Sprite[] userSprites = Resources.LoadAll<Sprite>("Res/New/GamePlay/USER_FACE_IMAGE");
+                UserTempIcon.GetComponent<UI2DSprite>().sprite2D = userSprites[int.Parse(GetPrefs("CurPlayerImageNumber"))];
             }
         }
     }
