@@ -366,7 +366,7 @@ public class BaseGame:MonoBehaviour
 	public virtual GameObject AddPrefabs(string prefabName,Transform pTransform = null)
 	{
 		GameObject pPrefab = Resources.Load("Prefabs/" + prefabName) as GameObject;
-		GameObject objUi = Instantiate(pPrefab) as GameObject;                    
+		GameObject objUi = Instantiate(pPrefab);                    
 		if(objUi.name == null)                        
 		{
 			objUi.name = "bullet";                         

@@ -103,7 +103,7 @@ public class IntenetChecker: BaseGame
 	public override GameObject AddPrefabs (string prefabName, Transform pTransform = null)
 	{
 		GameObject go = Resources.Load ("Prefabs/" + prefabName) as GameObject;
-		GameObject objUi = Instantiate (go) as GameObject;
+		GameObject objUi = Instantiate (go);
 
 		if (objUi.name == null)
 			objUi.name = "bullet";
